@@ -66,6 +66,34 @@ namespace PELDERIX.Library.ToolKit
 
 
         /// <summary>
+        /// 檔案寫入，每筆資料一行，欄位以分割字元連接。
+        /// </summary>
+        /// <param name="fullname">檔案全名。</param>
+        /// <param name="SplitString">分割字元。</param>
+        /// <param name="encoding">檔案編碼。</param>
+        /// <param name="dt">資料來源。</param>
+        /// <returns>true，寫入成功；false，寫入失敗。</returns>
+        public static bool Fileswriter(string fullname, string SplitString, Encoding encoding, DataTable dt)
+        {
+            try
+            {
+                using (StreamWriter sw = new StreamWriter(fullname, false, encoding))
+                {
+                    foreach (DataRow row in dt.Rows)
+                    {
+                        sw.WriteLine(string.Join(SplitString, row.ItemArray));
+                    }
+                }
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+
+        /// <summary>
         /// 檔案寫入。
         /// </summary>
         /// <param name="fullname">檔案全名。</param>

@@ -126,7 +126,7 @@ namespace PELDERIX.Library.ToolKit
                         Array.Sort(FileArray, new CompareFileInfo());//將檔案依時間來排序
                         int FileNumIndex = FileArray.GetLength(0);
 
-                        FileNumber = FileArray.GetValue(FileNumIndex - 1).ToString(); //取得最後建立檔之檔名
+                        FileNumber = ((FileInfo)FileArray.GetValue(FileNumIndex - 1)).Name; //取得最後建立檔之檔名
                         CreateDate = GetCreateDate(FileNumber, FileResetFeq,out ChgDateSerNum);
                         ChgDateSerNum = System.Convert.ToString(System.Convert.ToInt16(ChgDateSerNum) + 1);
 
