@@ -1,6 +1,10 @@
+using System;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using NPOI.HSSF.UserModel;
+using NPOI.SS.UserModel;
 using Xunit;
 
 namespace PAY.Tests
@@ -42,6 +46,194 @@ namespace PAY.Tests
             Assert.Equal(new[] { "B002 年終獎金" }, Ui.Find<ComboBox>(form, "cmbItem_D").Items.Cast<string>());
             DataTable grid = (DataTable)Ui.Find<DataGridView>(form, "dg1").DataSource;
             Assert.Equal("年終獎金", grid.Rows.Cast<DataRow>().Single()["ITNAME"]);
+            main.Close();
+        }
+    
+
+        private static string NewFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "PAYTests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        private static ISheet Sheet(string file, string name)
+        {
+            using (FileStream stream = File.OpenRead(file)) return new HSSFWorkbook(stream).GetSheet(name);
+        }
+
+        private static string Cell(ISheet sheet, int row, int column)
+        {
+            return new DataFormatter().FormatCellValue(sheet.GetRow(row).GetCell(column));
+        }
+
+        private static void AddRow(ISheet sheet, params string[] values)
+        {
+            IRow row = sheet.CreateRow(sheet.LastRowNum + 1);
+            for (int c = 0; c < values.Length; c++) row.CreateCell(c).SetCellValue(values[c]);
+        }
+
+        private static void Save(ISheet sheet, string file)
+        {
+            using (FileStream stream = File.Create(file)) sheet.Workbook.Write(stream);
+        }
+
+        private static void RunImport(Form form)
+        {
+            Ui.Click(form, "btnSave");
+            Ui.WaitFor(() => !Ui.Field<Timer>(form, "timer1").Enabled);
+        }
+
+        [Fact]
+        public void Pay501_ExportThenImportWithAccountChecks()
+        {
+            PAY002 main = Ui.Start();
+            Ui.Sql("INSERT INTO CUSTOMER VALUES ('C001', '王小明', 'A123456789', 'P', '', '0001236', '1234569', '02-1234', '台北市', '11512', 0)");
+            PAY501 form = Ui.Open<PAY501>(main, "mnuPAY501");
+            string folder = NewFolder();
+
+            Ui.Find<RadioButton>(form, "rbOutput").Checked = true;
+            Ui.Set(form, "txtFileNameO", folder);
+            Ui.Click(form, "btnSave");
+            string export = Path.Combine(folder, "CUSTOMER_" + Library.PAY_LIB.GetSystemDateTime(Library.SystemDateTimeType.ChineseDate) + ".xls");
+            ISheet sheet = Sheet(export, "CustomerData");
+            Assert.Equal(new[] { "C001", "王小明", "A123456789", "P", "", "02-1234", "0001236", "1234569", "台北市", "11512", "N" },
+                Enumerable.Range(0, 11).Select(c => Cell(sheet, 2, c).Trim()));
+
+            AddRow(sheet, "C002", "李小華", "B223456789", "G", "1234567-8", "", "", "", "", "11601", "Y");
+            AddRow(sheet, "C001", "重複", "", "G", "12345678", "", "", "", "", "", "N");
+            AddRow(sheet, "C003", "錯誤", "", "G", "12345670", "", "", "", "", "", "N");
+            AddRow(sheet, "C004", "無帳號", "", "P", "", "", "0001236", "", "", "", "N");
+            string import = Path.Combine(folder, "import.xls");
+            Save(sheet, import);
+
+            Ui.Find<RadioButton>(form, "rbInput").Checked = true;
+            Ui.Set(form, "txtFileNameI", import);
+            Ui.Answers.Enqueue(DialogResult.Yes);
+            RunImport(form);
+
+            string summary = Ui.Messages.Last();
+            Assert.Contains("成功：2 筆", summary);
+            Assert.Contains("客戶編號重複：1 筆\r\nC001", summary);
+            Assert.Contains("劃撥帳號檢核錯誤的客戶編號：1 筆\r\nC003", summary);
+            Assert.Contains("付款別為存簿但立帳局號或存簿帳號為空白的客戶編號：1 筆\r\nC004", summary);
+            DataTable stored = Ui.Query("SELECT CUSTNO, GIRONO, [TIME], DELMARK FROM CUSTOMER ORDER BY CUSTNO");
+            Assert.Equal(new object[] { "C001", "", "11512", false }, stored.Rows[0].ItemArray);
+            Assert.Equal(new object[] { "C002", "12345678", "11601", true }, stored.Rows[1].ItemArray);
+            main.Close();
+        }
+    
+
+        /// <summary>Four customers (C003 deleted), item A001 and the entries of pay date 1151210.</summary>
+        private static void Seed()
+        {
+            Ui.Sql("INSERT INTO CUSTOMER VALUES ('C001', '王小明', 'A123456789', 'P', '', '0001236', '1234569', '', '台北市', '11512', 0)");
+            Ui.Sql("INSERT INTO CUSTOMER VALUES ('C002', '李小華', 'B223456789', 'G', '12345678', '', '', '', '', '11601', 0)");
+            Ui.Sql("INSERT INTO CUSTOMER VALUES ('C003', '陳大文', 'C123456789', 'P', '', '0001236', '7654321', '', '', '11506', 1)");
+            Ui.Sql("INSERT INTO CUSTOMER VALUES ('C004', '林美玲', 'D223456789', 'G', '87654321', '', '', '', '', '11512', 0)");
+            Ui.Sql("INSERT INTO ITEM VALUES ('A001', '薪資')");
+            Ui.Sql("INSERT INTO RECEIPT (RECIDAY, ITEM, CUSTNO, CUSTNAME, IDNO, RECIMNTH, [CASE], ACCTNO, AMOUNT, DELMARK) VALUES " +
+                "('1151210', 'A001', 'C001', '王小明', 'A123456789', '11512', 'P', '00012361234569', 1500, 0), " +
+                "('1151210', 'A001', 'C002', '李小華', 'B223456789', '11512', 'G', '12345678', 2000, 0), " +
+                "('1151210', 'A001', 'C003', '陳大文', 'C123456789', '11512', 'P', '00012367654321', 900, 1), " +
+                "('1151210', 'A001', 'C004', '林美玲', 'D223456789', '11512', 'G', '87654321', 0, 0)");
+        }
+
+        [Fact]
+        public void Pay202_ExportEntriesAndTemplateThenImport()
+        {
+            PAY002 main = Ui.Start();
+            Seed();
+            PAY202 form = Ui.Open<PAY202>(main, "mnuPAY202");
+            string folder = NewFolder();
+            string today = Library.PAY_LIB.GetSystemDateTime(Library.SystemDateTimeType.ChineseDate);
+            string export = Path.Combine(folder, "RECEIPT_" + today + ".xls");
+
+            Ui.Find<RadioButton>(form, "rbOutput").Checked = true;
+            Ui.Set(form, "cmbReciDay", "1151210");
+            Ui.Set(form, "cmbItem", "A001 薪資");
+            Ui.Set(form, "txtFileNameO", folder);
+            Ui.Click(form, "btnSave");
+            ISheet sheet = Sheet(export, "ReceiptData");
+            Assert.Equal(new[] { "115/12/10", "薪資", "115/12" }, new[] { Cell(sheet, 1, 1), Cell(sheet, 1, 3), Cell(sheet, 1, 5) });
+            Assert.Equal(new[] { "N", "C001", "王小明", "存簿", "00012361234569", "1500" }, Enumerable.Range(0, 6).Select(c => Cell(sheet, 3, c)));
+            Assert.Equal(6, sheet.LastRowNum);
+
+            sheet.GetRow(3).GetCell(5).SetCellValue("1800");
+            sheet.GetRow(4).GetCell(4).SetCellValue("99999999");
+            sheet.GetRow(6).GetCell(5).SetCellValue("1,500");
+            AddRow(sheet, "N", "C999", "無此人", "劃撥", "11111111", "100");
+            string import = Path.Combine(folder, "import.xls");
+            Save(sheet, import);
+
+            Ui.Set(form, "cmbReciDay", "");
+            Ui.Answers.Enqueue(DialogResult.OK);
+            Ui.Click(form, "btnSave");
+            Assert.Equal(Library.MessageBySystem.FileExist, Ui.Messages[Ui.Messages.Count - 2]);
+            sheet = Sheet(export, "ReceiptData");
+            Assert.Equal("薪資", Cell(sheet, 1, 3));
+            Assert.Equal(new[] { "C001", "C002", "C004" }, Enumerable.Range(3, 3).Select(r => Cell(sheet, r, 1)));
+            Assert.Equal(5, sheet.LastRowNum);
+
+            Ui.Find<RadioButton>(form, "rbInput").Checked = true;
+            Ui.Set(form, "txtFileNameI", import);
+            Ui.Find<MonthCalendar>(form, "monthCalendar").SetDate(DateTime.Today);
+            Ui.Answers.Enqueue(DialogResult.OK);
+            Ui.Answers.Enqueue("11512");
+            RunImport(form);
+
+            string summary = Ui.Messages.Last();
+            Assert.Contains("成功：1 筆", summary);
+            Assert.Contains("無此客戶編號：2 筆\r\nC003、C999", summary);
+            Assert.Contains("客戶姓名或付款帳號與客戶基本資料不同的客戶編號：1 筆\r\nC002", summary);
+            Assert.Contains("委託代付金額(最大9碼)有錯誤的客戶編號：1 筆\r\nC004", summary);
+            DataTable stored = Ui.Query("SELECT CUSTNO, IDNO, RECIMNTH, [CASE], ACCTNO, AMOUNT, DELMARK FROM RECEIPT WHERE RECIDAY='" + today + "'");
+            Assert.Equal(new object[] { "C001", "A123456789", "11512", "P", "00012361234569", 1800L, false }, stored.Rows.Cast<DataRow>().Single().ItemArray);
+            main.Close();
+        }
+    
+
+        [Fact]
+        public void Pay204_MediaFileAfterCompanyIdThenTotalCheck()
+        {
+            PAY002 main = Ui.Start();
+            Seed();
+            Ui.Sql("UPDATE COMPANY SET GIRONO='11112222'");
+            PAY204 form = Ui.Open<PAY204>(main, "mnuPAY204");
+            string folder = NewFolder();
+            Ui.Set(form, "cmbReciDay", "1151210");
+            Ui.Set(form, "txtFileName", folder);
+            Ui.OnForm["PAY101"] = company =>
+            {
+                Assert.Equal("11112222", Ui.Find<TextBox>(company, "txtGiroNo").Text);
+                Ui.Set(company, "txtComID", "A12");
+                Ui.Click(company, "btnSave");
+                Ui.Click(company, "btnExit");
+            };
+            Ui.Answers.Enqueue(DialogResult.OK);
+            Ui.Click(form, "btnSave");
+            Assert.Equal("A12", Ui.Query("SELECT COMID FROM COMPANY").Rows[0][0]);
+            Assert.False(File.Exists(Path.Combine(folder, "post0002.dat")));
+
+            Ui.Answers.Enqueue(DialogResult.OK);
+            Ui.Click(form, "btnSave");
+            string[] lines = File.ReadAllLines(Path.Combine(folder, "post0002.dat"));
+            Assert.All(lines, line => Assert.Equal(120, line.Length));
+            Assert.Equal(new[] { "1J", "2J", "1H", "2H" }, lines.Select(line => line.Substring(0, 1) + line.Substring(108, 1)));
+            Assert.Equal("1" + new string(' ', 16) + "A121151210" + "1", lines[0].Substring(0, 28));
+            Assert.Equal("0000000000200000" + "0000000001", lines[0].Substring(53, 26));
+            Assert.Equal("00012361234569" + "00000000150000", lines[3].Substring(27, 28));
+            Assert.Equal("99A123456789C001", lines[3].Substring(62, 16));
+            Assert.Equal("11112222", lines[3].Substring(112));
+            DataTable codes = Ui.Query("SELECT DISTINCT ENCODE FROM RECEIPT WHERE RECIDAY='1151210'");
+            Assert.Equal(32, codes.Rows.Cast<DataRow>().Single()[0].ToString().Length);
+
+            PAY205 check = main.MdiChildren.OfType<PAY205>().Single();
+            Assert.Equal(folder, Ui.Find<TextBox>(check, "txtFileName").Text);
+            Ui.Click(check, "btnSave");
+            DataTable totals = (DataTable)Ui.Find<DataGridView>(check, "dg1").DataSource;
+            Assert.Equal(new object[] { "劃撥", 1L, 2000L, 1L, 2000L, "相符" }, totals.Rows[0].ItemArray);
+            Assert.Equal(new object[] { "存簿", 1L, 1500L, 1L, 1500L, "相符" }, totals.Rows[1].ItemArray);
             main.Close();
         }
     }

@@ -137,7 +137,8 @@ namespace PAY.Tests
                 else if (OnForm.TryGetValue(form.GetType().Name, out action))
                 {
                     handled.Add(form);
-                    Invoke(form, delegate { action(form); });
+                    // run from the dialog's own message loop, so that the dialogs it opens are answered too
+                    form.BeginInvoke(new MethodInvoker(delegate { action(form); }));
                 }
             }
         }
