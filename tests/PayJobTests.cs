@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
+using PELDERIX.Library.DataAccess;
 using Xunit;
 
 namespace PAY.Tests
@@ -234,6 +235,203 @@ namespace PAY.Tests
             DataTable totals = (DataTable)Ui.Find<DataGridView>(check, "dg1").DataSource;
             Assert.Equal(new object[] { "劃撥", 1L, 2000L, 1L, 2000L, "相符" }, totals.Rows[0].ItemArray);
             Assert.Equal(new object[] { "存簿", 1L, 1500L, 1L, 1500L, "相符" }, totals.Rows[1].ItemArray);
+            main.Close();
+        }
+    
+
+        private static string[] Printed()
+        {
+            string folder = Path.Combine(Ui.ProgramDir, "Print");
+            return Directory.Exists(folder) ? Directory.GetFiles(folder).OrderBy(f => f).Select(File.ReadAllText).ToArray() : new string[0];
+        }
+
+        /// <summary>Reads the preview's report, prints it from the viewer's print button and closes it.</summary>
+        private static void Preview(string form, System.Collections.Generic.List<string> shown)
+        {
+            Ui.OnForm[form] = preview =>
+            {
+                CrystalDecisions.Windows.Forms.CrystalReportViewer viewer = Ui.Find<CrystalDecisions.Windows.Forms.CrystalReportViewer>(preview, "crystalReportViewer1");
+                shown.Add(viewer.ReportSource == null ? null : viewer.ReportSource.ToString());
+                if (viewer.ReportSource != null) viewer.Controls.OfType<ToolStrip>().Single().Items["tsbPrint"].PerformClick();
+                preview.Close();
+            };
+        }
+
+        [Fact]
+        public void Pay301_PreviewAndPrintByRangeAndByMonth()
+        {
+            PAY002 main = Ui.Start();
+            Seed();
+            int printed = Printed().Length;
+            PAY301 form = Ui.Open<PAY301>(main, "mnuPAY301");
+            System.Collections.Generic.List<string> shown = new System.Collections.Generic.List<string>();
+            Preview("PAY30100", shown);
+
+            Ui.Set(form, "cmbCustNoS", "C001 王小明");
+            Ui.Set(form, "cmbCustNoE", "C002 李小華");
+            Ui.Click(form, "btnPreview");
+            Ui.WaitFor(() => shown.Count == 1);
+            string[] lines = shown[0].Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
+            Assert.Equal("客戶基本資料表", lines[0]);
+            Assert.Equal("C001\t王小明\tA123456789\t存簿\t0001236 / 1234569\t115/12\t台北市\t", lines[2]);
+            Assert.Equal("C002\t李小華\tB223456789\t劃撥\t12345678\t116/01\t\t", lines[3]);
+            Assert.Equal("共 2 筆", lines[4]);
+            Assert.Equal(shown[0], Printed().Last().Substring(Printed().Last().IndexOf('\n') + 1));
+
+            Ui.Find<RadioButton>(form, "rb2").Checked = true;
+            Ui.Set(form, "cmbMonth", "11512");
+            Ui.Click(form, "btnPreview");
+            Ui.WaitFor(() => shown.Count == 2);
+            Assert.Contains("共 3 筆", shown[1]);
+            Assert.DoesNotContain("C002", shown[1]);
+
+            Ui.Click(form, "btnPrint");
+            Assert.Equal(printed + 3, Printed().Length);
+            Assert.EndsWith(shown[1], Printed().Last());
+            main.Close();
+        }
+    
+
+        /// <summary>A returned detail line in the layout PAY204 writes, with the post office's status at 62.</summary>
+        private static string Returned(string account, int amount, string status, string custNo, char type)
+        {
+            return "2" + new string(' ', 16) + "A12" + "1151210" + account + amount.ToString().PadLeft(12, '0') + "00" + new string(' ', 7)
+                + status + "RETURNED".PadRight(10) + custNo.PadRight(16) + new string(' ', 18) + type + "   11112222";
+        }
+
+        [Fact]
+        public void Pay305_ResultReportsFromReturnedFile()
+        {
+            PAY002 main = Ui.Start();
+            Seed();
+            Ui.Sql("UPDATE COMPANY SET COMPNAME='好公司', CHIEF='王主管', STAFF='李經辦'");
+            string file = Path.Combine(NewFolder(), "post0002.dat");
+            File.WriteAllLines(file, new[] {
+                "1" + new string(' ', 119),
+                Returned("00012361234569", 1500, "00", "C001", 'H'),
+                Returned("00000012345678", 2000, "03", "C002", 'J'),
+                Returned("00000087654321", 700, "05", "C004", 'J'),
+                Returned("00000011111111", 100, "03", "C999", 'J') });
+            Ui.Field<OpenFileDialog>(main, "openFileDialog1").FileName = file;
+            PAY305 form = Ui.Open<PAY305>(main, "mnuPAY305");
+            Assert.Equal(file, PAY30500.FileName);
+            System.Collections.Generic.List<string> shown = new System.Collections.Generic.List<string>();
+            Preview("PAY30500", shown);
+            Ui.Set(form, "cmbCustNoS", "C001 王小明");
+            Ui.Set(form, "cmbCustNoE", "C004 林美玲");
+
+            Ui.Click(form, "btnPreview");
+            Ui.WaitFor(() => shown.Count == 1);
+            Assert.StartsWith("客戶代發成功詳情表", shown[0]);
+            Assert.Contains("115/12/10\tC001\t王小明\t000123-6 / 123456-9\t1500\tH\t00\tRETURNED", shown[0]);
+            Assert.Contains("共 1 筆", shown[0]);
+
+            Ui.Find<RadioButton>(form, "rbFail").Checked = true;
+            Ui.Click(form, "btnPreview");
+            Ui.WaitFor(() => shown.Count == 2);
+            Assert.Contains("strIsShowIdNo：0", shown[1]);
+            Assert.Contains("115/12/10\tC002\t李小華\t1234567-8\t2000\tJ\t03\n", shown[1]);
+            Assert.Contains("C004\t林美玲\t8765432-1\t700\tJ\t05\n", shown[1]);
+            Ui.Find<CheckBox>(form, "cbIdNo").Checked = true;
+            Ui.Click(form, "btnPreview");
+            Ui.WaitFor(() => shown.Count == 3);
+            Assert.Contains("\tJ\t03\tRETURNED", shown[2]);
+
+            Ui.Find<RadioButton>(form, "rbAdvice").Checked = true;
+            Ui.Click(form, "btnPrint");
+            string notice = Printed().Last();
+            Assert.Contains("客戶代發失敗通知單", notice);
+            Assert.Contains("strCompName：好公司\nstrChief：王主管\nstrStaff：李經辦", notice);
+            Assert.Contains("共 2 筆", notice);
+            main.Close();
+        }
+    
+
+        /// <summary>An old-layout database (Chinese company columns, CUSNAME, WK, 6-digit dates).</summary>
+        private static string OldLayoutDatabase(string folder)
+        {
+            string file = Path.Combine(folder, "PAYBAK.MDB");
+            DataAccessBase db = new DataAccessBase("Mono.Data.Sqlite", "Data Source=" + file);
+            db.RunSQL("CREATE TABLE COMPANY (公司名稱, 公司負責人, 主管, 經辦, 公司電話, 傳真機號碼, 受託局號, 受託局名, 撥款劃撥帳號, 媒體管制號碼, 公司地址)");
+            db.RunSQL("INSERT INTO COMPANY VALUES ('舊公司', '負責人', '舊主管', '舊經辦', '', '', '0001236', '台北局', '11112222', 'B34', '')");
+            db.RunSQL("CREATE TABLE CUSTOMER (CUSTNO, CUSNAME, IDNO, [CASE], GIRONO, ACCTOFF, ACCTNO, TELNO, ADDRESS, [TIME], DELMARK)");
+            db.RunSQL("INSERT INTO CUSTOMER VALUES ('C001', '王小明', 'A123456789', 'P', '', '0001236', '1234569', '', '', '8906', 0)");
+            db.RunSQL("CREATE TABLE RECEIPT (RECIDAY, ITEM, CUSTNO, CUSNAME, IDNO, RECIMNTH, [CASE], ACCTNO, AMOUNT, WK)");
+            db.RunSQL("INSERT INTO RECEIPT VALUES ('890615', 'A001', 'C001', '王小明', 'A123456789', '8906', 'P', '00012361234569', 1500, 1)");
+            db.RunSQL("CREATE TABLE ITEM (ITEM, ITNAME)");
+            db.RunSQL("INSERT INTO ITEM VALUES ('A001', '薪資')");
+            db.RunSQL("CREATE TABLE [PASSWORD] (USERID, CODE, [PASSWORD], ISUSE)");
+            db.RunSQL("INSERT INTO [PASSWORD] VALUES ('ADMIN', '', 'secret', 'n')");
+            return file;
+        }
+
+        private static void Restore(PAY002 main, string file)
+        {
+            PAY503 form = Ui.Open<PAY503>(main, "mnuPAY503");
+            Ui.Set(form, "txtFileName", file);
+            Ui.Click(form, "btnSave");
+            Ui.Click(form, "btnExit");
+        }
+
+        private static void AssertConverted()
+        {
+            Assert.Equal(new object[] { "舊公司", "舊主管", "舊經辦", "B34" }, Ui.Query("SELECT COMPNAME, CHIEF, STAFF, COMID FROM COMPANY").Rows.Cast<DataRow>().Single().ItemArray);
+            Assert.Equal(new object[] { "王小明", "08906", false }, Ui.Query("SELECT CUSTNAME, [TIME], DELMARK FROM CUSTOMER").Rows.Cast<DataRow>().Single().ItemArray);
+            Assert.Equal(new object[] { "0890615", "08906", "王小明", 1500L, true }, Ui.Query("SELECT RECIDAY, RECIMNTH, CUSTNAME, AMOUNT, DELMARK FROM RECEIPT").Rows.Cast<DataRow>().Single().ItemArray);
+            DataRow user = Ui.Query("SELECT CODE, [PASSWORD], ISUSE FROM [PASSWORD]").Rows.Cast<DataRow>().Single();
+            Assert.Equal(new object[] { "N", "Y" }, new[] { user["CODE"], user["ISUSE"] });
+            Assert.Equal("secret", PELDERIX.Library.ToolKit.EnDecrypt.Decrypt((string)user["PASSWORD"]));
+        }
+
+        [Fact]
+        public void Pay503_RestoreNewBackup()
+        {
+            PAY002 main = Ui.Start();
+            string backup = Path.Combine(NewFolder(), "PAY.MDB");
+            File.Copy(Path.Combine(Ui.ProgramDir, "PAY.MDB"), backup);
+            new DataAccessBase("Mono.Data.Sqlite", "Data Source=" + backup).RunSQL("INSERT INTO ITEM VALUES ('A001', '薪資')");
+            using (FileStream source = File.OpenRead(backup))
+            using (FileStream target = File.Create(backup + ".bz"))
+                ICSharpCode.SharpZipLib.BZip2.BZip2.Compress(source, target, true, 9);
+
+            Restore(main, backup + ".bz");
+            Assert.Equal(Library.MessageBySystem.RestoreSuccess, Ui.Messages.Last());
+            Assert.Equal("薪資", Ui.Query("SELECT ITNAME FROM [ITEM] WHERE [ITEM]='A001'").Rows[0][0]);
+            Assert.Equal(2, Ui.Query("SELECT name FROM sqlite_master WHERE name IN ('IDX_3', 'IDX_4')").Rows.Count);
+            main.Close();
+        }
+
+        [Fact]
+        public void Pay503_RestoreOldArjBackupConverted()
+        {
+            PAY002 main = Ui.Start();
+            string folder = NewFolder();
+            OldLayoutDatabase(folder);
+            System.Diagnostics.Process arj = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("arj", "a OLD.ARJ PAYBAK.MDB") { WorkingDirectory = folder, UseShellExecute = false });
+            arj.WaitForExit();
+
+            Restore(main, Path.Combine(folder, "OLD.ARJ"));
+            Assert.Equal(Library.MessageBySystem.RestoreSuccess, Ui.Messages.Last());
+            AssertConverted();
+            Assert.False(File.Exists(Path.Combine(Ui.ProgramDir, "Tmp", "PAYBAK.MDB")));
+            main.Close();
+        }
+
+        [Fact]
+        public void Pay503_RestoreMdbOfEitherLayout()
+        {
+            PAY002 main = Ui.Start();
+            string folder = NewFolder();
+            string newLayout = Path.Combine(folder, "NEW.MDB");
+            File.Copy(Path.Combine(Ui.ProgramDir, "PAY.MDB"), newLayout);
+            new DataAccessBase("Mono.Data.Sqlite", "Data Source=" + newLayout).RunSQL("UPDATE COMPANY SET COMPNAME='新公司'");
+
+            Restore(main, newLayout);
+            Assert.Equal("新公司", Ui.Query("SELECT COMPNAME FROM COMPANY").Rows[0][0]);
+
+            Restore(main, OldLayoutDatabase(folder));
+            Assert.Equal(Library.MessageBySystem.RestoreSuccess, Ui.Messages.Last());
+            AssertConverted();
             main.Close();
         }
     }

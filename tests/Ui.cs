@@ -104,6 +104,7 @@ namespace PAY.Tests
 
         /// <summary>
         /// Message boxes: OK-only ones are acknowledged, others take the next queued DialogResult.
+        /// The print and file dialogs are accepted.
         /// The input box takes the next queued string; the import summary is read and closed; a
         /// form named in OnForm gets its action.
         /// </summary>
@@ -122,6 +123,13 @@ namespace PAY.Tests
                     Messages.Add(Private<string>(form, "msgbox_text"));
                     bool okOnly = Private<MessageBoxButtons>(form, "msgbox_buttons") == MessageBoxButtons.OK;
                     Close(form, okOnly ? DialogResult.OK : (DialogResult)Answers.Dequeue());
+                }
+                else if (form.GetType().Name == "DialogForm")
+                {
+                    // the print dialog, or the file dialog with the file name set beforehand
+                    handled.Add(form);
+                    Button accept = form.Controls.OfType<Button>().First(b => b.Text == "OK" || b.Text == "Open");
+                    form.BeginInvoke(new MethodInvoker(accept.PerformClick));
                 }
                 else if (form.Controls.ContainsKey("txtInput"))
                 {

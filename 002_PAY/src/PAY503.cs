@@ -348,7 +348,7 @@ namespace PAY
         private void DecompressOldFile(string strSrcFileName)
         {
             // 複製到本系統資料夾
-            string strTmpFile = Application.StartupPath + "\\Tmp\\" + System.IO.Path.GetFileName(strSrcFileName);
+            string strTmpFile = Path.Combine(Application.StartupPath, "Tmp", System.IO.Path.GetFileName(strSrcFileName));
             System.IO.File.Copy(strSrcFileName, strTmpFile, true);
 
             Process process = new Process();

@@ -57,7 +57,8 @@ namespace CrystalDecisions.CrystalReports.Engine
         /// <summary>Writes one text file a print into Print/ under the program's folder.</summary>
         public void PrintToPrinter(int nCopies, bool collated, int startPageN, int endPageN)
         {
-            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Print");
+            // the program's folder, where Application.StartupPath points
+            string folder = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(Environment.GetCommandLineArgs()[0])), "Print");
             Directory.CreateDirectory(folder);
             string file = Path.Combine(folder, string.Format("{0:0000}_{1}.txt", Directory.GetFiles(folder).Length + 1, title));
             File.WriteAllText(file, "印表機：" + printOptions.PrinterName + "，份數：" + nCopies + Environment.NewLine + ToString(), Encoding.UTF8);
