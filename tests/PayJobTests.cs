@@ -434,5 +434,80 @@ namespace PAY.Tests
             AssertConverted();
             main.Close();
         }
+    
+
+        private static string[] Items(Form form, string combo)
+        {
+            return Ui.Find<ComboBox>(form, combo).Items.Cast<string>().ToArray();
+        }
+
+        [Fact]
+        public void Pay002_OpensEachScreenOnceWithItsLists()
+        {
+            PAY002 main = Ui.Start();
+            Seed();
+            Assert.Equal(new[] { "A001 薪資" }, Items(Ui.Open<PAY103>(main, "mnuPAY103"), "cmbItem_D"));
+            PAY202 pay202 = Ui.Open<PAY202>(main, "mnuPAY202");
+            Assert.Equal(new[] { "1151210" }, Items(pay202, "cmbReciDay"));
+            Assert.Equal(new[] { "A001 薪資" }, Items(pay202, "cmbItem"));
+            Assert.Equal(new[] { "1151210" }, Items(Ui.Open<PAY204>(main, "mnuPAY204"), "cmbReciDay"));
+            PAY301 pay301 = Ui.Open<PAY301>(main, "mnuPAY301");
+            Assert.Equal(4, Items(pay301, "cmbCustNoS").Length);
+            Assert.Equal(new[] { "11506", "11512", "11601" }, Items(pay301, "cmbMonth"));
+            string file = Path.Combine(NewFolder(), "post0002.dat");
+            File.WriteAllText(file, "");
+            Ui.Field<OpenFileDialog>(main, "openFileDialog1").FileName = file;
+            Assert.Equal(new[] { "C001 王小明", "C002 李小華", "C004 林美玲" }, Items(Ui.Open<PAY305>(main, "mnuPAY305"), "cmbCustNoS"));
+            Ui.Open<PAY501>(main, "mnuPAY501");
+            PAY503 pay503 = Ui.Open<PAY503>(main, "mnuPAY503");
+
+            Ui.Open<PAY503>(main, "mnuPAY503");
+            pay503.Close();
+            Assert.False(PAY002.Win503);
+            Assert.NotSame(pay503, Ui.Open<PAY503>(main, "mnuPAY503"));
+            Assert.Equal(7, main.MdiChildren.Length);
+            main.Close();
+        }
+
+        [Fact]
+        public void Pay202_ImportRefusesPastDate()
+        {
+            PAY002 main = Ui.Start();
+            PAY202 form = Ui.Open<PAY202>(main, "mnuPAY202");
+            Ui.Set(form, "txtFileNameI", Path.Combine(NewFolder(), "import.xls"));
+            Ui.Find<MonthCalendar>(form, "monthCalendar").SetDate(DateTime.Today.AddDays(-1));
+            Ui.Click(form, "btnSave");
+            Assert.Equal("您所輸入之日期不可小於系統日。", Ui.Messages.Single());
+            main.Close();
+        }
+
+        [Fact]
+        public void Pay301_RangeStartAfterEndRefused()
+        {
+            PAY002 main = Ui.Start();
+            Seed();
+            PAY301 form = Ui.Open<PAY301>(main, "mnuPAY301");
+            Ui.Set(form, "cmbCustNoS", "C004 林美玲");
+            Ui.Set(form, "cmbCustNoE", "C001 王小明");
+            Ui.Click(form, "btnPrint");
+            Assert.Equal("起始客戶編號不可大於終止客戶編號", Ui.Messages.Single());
+            main.Close();
+        }
+
+        [Fact]
+        public void Pay305_NothingMatchedClosesPreview()
+        {
+            PAY002 main = Ui.Start();
+            Seed();
+            string file = Path.Combine(NewFolder(), "post0002.dat");
+            File.WriteAllLines(file, new[] { Returned("00000012345678", 2000, "03", "C002", 'J') });
+            Ui.Field<OpenFileDialog>(main, "openFileDialog1").FileName = file;
+            PAY305 form = Ui.Open<PAY305>(main, "mnuPAY305");
+            Ui.Find<RadioButton>(form, "rbAll").Checked = true;
+            Ui.Click(form, "btnPreview");
+            Assert.Equal("無符合條件資料", Ui.Messages.Single());
+            Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is PAY30500);
+            main.Close();
+        }
     }
 }

@@ -29,6 +29,7 @@ namespace PAY.Tests
         /// <summary>A fresh program folder (empty database with its blank company row) and a main window.</summary>
         public static PAY002 Start()
         {
+            foreach (PAY002 open in Application.OpenForms.OfType<PAY002>().ToArray()) open.Close();
             string bin = AppDomain.CurrentDomain.BaseDirectory;
             Directory.CreateDirectory(Path.Combine(ProgramDir, "Tmp"));
             foreach (string file in Directory.GetFiles(Path.Combine(bin, "Tmp")))
