@@ -128,10 +128,9 @@ namespace PAY
         {
             label.Font = new Font("新細明體", 9F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(136)));
             label.ForeColor = Color.Navy;
-            label.Location = new Point(10, iTop + 3);
-            label.Size = new Size(110, 12);
+            label.AutoSize = true;
+            label.Location = new Point(20, iTop + 4);
             label.Text = strCaption;
-            label.TextAlign = ContentAlignment.MiddleRight;
             textBox.ForeColor = Color.Navy;
             textBox.Location = new Point(125, iTop);
             textBox.MaxLength = iMaxLength;

@@ -73,10 +73,10 @@ namespace PAY
             // label2
             // 
             this.label2.Anchor = AnchorStyles.Top;
+            this.label2.AutoSize = true;
             this.label2.ForeColor = Color.Navy;
-            this.label2.Location = new Point(20, 73);
+            this.label2.Location = new Point(20, 74);
             this.label2.Name = "label2";
-            this.label2.Size = new Size(70, 12);
             this.label2.Text = "檔案位置：";
             // 
             // txtFileName
