@@ -64,7 +64,7 @@ namespace PAY.Tests
                 HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
                 string url = "http://127.0.0.1:" + httpPort + "/Default.aspx";
                 string page = null;
-                for (int i = 0; i < 100 && page == null; i++)
+                for (int i = 0; i < 300 && page == null; i++)
                 {
                     try { page = client.GetStringAsync(url).Result; }
                     catch (AggregateException) { System.Threading.Thread.Sleep(200); }

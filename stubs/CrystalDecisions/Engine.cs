@@ -122,7 +122,10 @@ namespace CrystalDecisions.CrystalReports.Engine
 
 namespace CrystalDecisions.Shared
 {
-    /// <summary>Paper orientation of a report; the plain rendering has none to set.</summary>
+    /// <summary>
+    /// The namespace that PAY305 imports; the plain rendering uses nothing from it, so it holds only
+    /// this one type.
+    /// </summary>
     public enum PaperOrientation
     {
         DefaultPaperOrientation = 0
