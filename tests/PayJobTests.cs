@@ -318,7 +318,7 @@ namespace PAY.Tests
             System.Collections.Generic.List<string> shown = new System.Collections.Generic.List<string>();
             Preview("PAY30500", shown);
             Ui.Set(form, "cmbCustNoS", "C001 王小明");
-            Ui.Set(form, "cmbCustNoE", "C004 林美玲");
+            Ui.Set(form, "cmbCustNoE", "C001 王小明");
 
             Ui.Click(form, "btnPreview");
             Ui.WaitFor(() => shown.Count == 1);
@@ -326,6 +326,7 @@ namespace PAY.Tests
             Assert.Contains("115/12/10\tC001\t王小明\t000123-6 / 123456-9\t1500\tH\t00\tRETURNED", shown[0]);
             Assert.Contains("共 1 筆", shown[0]);
 
+            Ui.Find<RadioButton>(form, "rbAll").Checked = true;
             Ui.Find<RadioButton>(form, "rbFail").Checked = true;
             Ui.Click(form, "btnPreview");
             Ui.WaitFor(() => shown.Count == 2);

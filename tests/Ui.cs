@@ -116,11 +116,10 @@ namespace PAY.Tests
             catch (InvalidOperationException) { return; }
             foreach (Form form in forms)
             {
-                if (!form.Visible || handled.Contains(form)) continue;
+                lock (handled) if (!form.Visible || !form.IsHandleCreated || !handled.Add(form)) continue;
                 Action<Form> action;
                 if (form.GetType().Name == "MessageBoxForm")
                 {
-                    handled.Add(form);
                     Messages.Add(Private<string>(form, "msgbox_text"));
                     bool okOnly = Private<MessageBoxButtons>(form, "msgbox_buttons") == MessageBoxButtons.OK;
                     Close(form, okOnly ? DialogResult.OK : (DialogResult)Answers.Dequeue());
@@ -128,24 +127,26 @@ namespace PAY.Tests
                 else if (form.GetType().Name == "DialogForm")
                 {
                     // the print dialog, or the file dialog with the file name set beforehand
-                    handled.Add(form);
                     Button accept = form.Controls.OfType<Button>().First(b => b.Text == "OK" || b.Text == "Open");
                     form.BeginInvoke(new MethodInvoker(accept.PerformClick));
                 }
                 else if (form.Controls.ContainsKey("txtInput"))
                 {
-                    handled.Add(form);
                     string answer = (string)Answers.Dequeue();
                     Invoke(form, delegate { form.Controls["txtInput"].Text = answer; form.DialogResult = answer == null ? DialogResult.Cancel : DialogResult.OK; });
                 }
                 else if (form is ErrMsgForm)
                 {
-                    handled.Add(form);
-                    Invoke(form, delegate { Messages.Add(Find<TextBox>(form, "txtMessage").Text); form.Close(); });
+                    // read on the form's own (worker) thread; before its Load has run, a later tick tries again
+                    form.BeginInvoke(new MethodInvoker(delegate
+                    {
+                        string text = Find<TextBox>(form, "txtMessage").Text;
+                        if (text == "") lock (handled) handled.Remove(form);
+                        else { Messages.Add(text); form.Close(); }
+                    }));
                 }
                 else if (OnForm.TryGetValue(form.GetType().Name, out action))
                 {
-                    handled.Add(form);
                     // run from the dialog's own message loop, so that the dialogs it opens are answered too
                     form.BeginInvoke(new MethodInvoker(delegate { action(form); }));
                 }

@@ -165,6 +165,12 @@ namespace PAY
                 PAY30500.CustNoS = PAY_LIB.GetCustomerNameValue(cmbCustNoS.Text)[0];
                 PAY30500.CustNoE = PAY_LIB.GetCustomerNameValue(cmbCustNoE.Text)[0];
             }
+            else
+            {
+                // Printing all drops the range that an earlier preview left in PAY30500.
+                PAY30500.CustNoS = "";
+                PAY30500.CustNoE = "";
+            }
 
             if (cbIdNo.Checked)
             {
