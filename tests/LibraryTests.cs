@@ -18,13 +18,6 @@ namespace PAY.Tests
             return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", name);
         }
 
-        private static string NewFolder()
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "PAYTests", Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            return folder;
-        }
-
         private static DbParameter P(string name, object value)
         {
             DbParameter parameter = DbProviderFactories.GetFactory("Mono.Data.Sqlite").CreateParameter();
@@ -74,7 +67,7 @@ namespace PAY.Tests
             rows.Rows.Add("C001", 1500);
             rows.Rows.Add("C002", 2000);
             // the library takes Windows paths; MONO_IOMAP maps them here
-            string file = NewFolder() + "\\rows.txt";
+            string file = Ui.NewFolder() + "\\rows.txt";
 
             Assert.True(Files.Fileswriter(file, ",", rows));
             DataTable read = Files.Filesreader(file, "LINE");
@@ -98,7 +91,7 @@ namespace PAY.Tests
         [Fact]
         public void ReaderTXTFile_DelimitedWithHeader()
         {
-            string file = Path.Combine(NewFolder(), "rows.csv");
+            string file = Path.Combine(Ui.NewFolder(), "rows.csv");
             File.WriteAllLines(file, new[] { "CUSTNO,AMOUNT", "C001,1500", "C002,2000" });
             DataTable rows = new DataTable();
 
@@ -116,7 +109,7 @@ namespace PAY.Tests
             sheet.GetRow(0).CreateCell(1).SetCellValue("AMOUNT");
             sheet.CreateRow(1).CreateCell(0).SetCellValue("王小明");
             sheet.GetRow(1).CreateCell(1).SetCellValue(1500);
-            string file = Path.Combine(NewFolder(), "book.xls");
+            string file = Path.Combine(Ui.NewFolder(), "book.xls");
             using (FileStream stream = File.Create(file)) workbook.Write(stream);
 
             DataTable rows = new DataTable();
@@ -127,7 +120,7 @@ namespace PAY.Tests
 
         private static DataAccessBase NewDatabase(out string file)
         {
-            file = Path.Combine(NewFolder(), "TEST.MDB");
+            file = Path.Combine(Ui.NewFolder(), "TEST.MDB");
             new DataAccessBase("Mono.Data.Sqlite", "Data Source=" + file).RunSQL("CREATE TABLE ITEM (ITEM VARCHAR(4), ITNAME VARCHAR(20))");
             return new DataAccessBase("System.Data.OleDb", "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + file);
         }
@@ -177,7 +170,7 @@ namespace PAY.Tests
         [Fact]
         public void ZipClass_DecompressesBZip2Backup()
         {
-            string folder = NewFolder();
+            string folder = Ui.NewFolder();
             byte[] original = Enumerable.Range(0, 5000).Select(i => (byte)(i * 7)).ToArray();
             using (MemoryStream source = new MemoryStream(original))
             using (FileStream target = File.Create(Path.Combine(folder, "backup.bz")))

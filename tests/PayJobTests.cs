@@ -51,13 +51,6 @@ namespace PAY.Tests
         }
     
 
-        private static string NewFolder()
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "PAYTests", Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            return folder;
-        }
-
         private static ISheet Sheet(string file, string name)
         {
             using (FileStream stream = File.OpenRead(file)) return new HSSFWorkbook(stream).GetSheet(name);
@@ -91,7 +84,7 @@ namespace PAY.Tests
             PAY002 main = Ui.Start();
             Ui.Sql("INSERT INTO CUSTOMER VALUES ('C001', '王小明', 'A123456789', 'P', '', '0001236', '1234569', '02-1234', '台北市', '11512', 0)");
             PAY501 form = Ui.Open<PAY501>(main, "mnuPAY501");
-            string folder = NewFolder();
+            string folder = Ui.NewFolder();
 
             Ui.Find<RadioButton>(form, "rbOutput").Checked = true;
             Ui.Set(form, "txtFileNameO", folder);
@@ -146,7 +139,7 @@ namespace PAY.Tests
             PAY002 main = Ui.Start();
             Seed();
             PAY202 form = Ui.Open<PAY202>(main, "mnuPAY202");
-            string folder = NewFolder();
+            string folder = Ui.NewFolder();
             string today = Library.PAY_LIB.GetSystemDateTime(Library.SystemDateTimeType.ChineseDate);
             string export = Path.Combine(folder, "RECEIPT_" + today + ".xls");
 
@@ -201,7 +194,7 @@ namespace PAY.Tests
             Seed();
             Ui.Sql("UPDATE COMPANY SET GIRONO='11112222'");
             PAY204 form = Ui.Open<PAY204>(main, "mnuPAY204");
-            string folder = NewFolder();
+            string folder = Ui.NewFolder();
             Ui.Set(form, "cmbReciDay", "1151210");
             Ui.Set(form, "txtFileName", folder);
             Ui.OnForm["PAY101"] = company =>
@@ -305,7 +298,7 @@ namespace PAY.Tests
             PAY002 main = Ui.Start();
             Seed();
             Ui.Sql("UPDATE COMPANY SET COMPNAME='好公司', CHIEF='王主管', STAFF='李經辦'");
-            string file = Path.Combine(NewFolder(), "post0002.dat");
+            string file = Path.Combine(Ui.NewFolder(), "post0002.dat");
             File.WriteAllLines(file, new[] {
                 "1" + new string(' ', 119),
                 Returned("00012361234569", 1500, "00", "C001", 'H'),
@@ -388,7 +381,7 @@ namespace PAY.Tests
         public void Pay503_RestoreNewBackup()
         {
             PAY002 main = Ui.Start();
-            string backup = Path.Combine(NewFolder(), "PAY.MDB");
+            string backup = Path.Combine(Ui.NewFolder(), "PAY.MDB");
             File.Copy(Path.Combine(Ui.ProgramDir, "PAY.MDB"), backup);
             new DataAccessBase("Mono.Data.Sqlite", "Data Source=" + backup).RunSQL("INSERT INTO ITEM VALUES ('A001', '薪資')");
             using (FileStream source = File.OpenRead(backup))
@@ -406,7 +399,7 @@ namespace PAY.Tests
         public void Pay503_RestoreOldArjBackupConverted()
         {
             PAY002 main = Ui.Start();
-            string folder = NewFolder();
+            string folder = Ui.NewFolder();
             OldLayoutDatabase(folder);
             System.Diagnostics.Process arj = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("arj", "a OLD.ARJ PAYBAK.MDB") { WorkingDirectory = folder, UseShellExecute = false });
             arj.WaitForExit();
@@ -422,7 +415,7 @@ namespace PAY.Tests
         public void Pay503_RestoreMdbOfEitherLayout()
         {
             PAY002 main = Ui.Start();
-            string folder = NewFolder();
+            string folder = Ui.NewFolder();
             string newLayout = Path.Combine(folder, "NEW.MDB");
             File.Copy(Path.Combine(Ui.ProgramDir, "PAY.MDB"), newLayout);
             new DataAccessBase("Mono.Data.Sqlite", "Data Source=" + newLayout).RunSQL("UPDATE COMPANY SET COMPNAME='新公司'");
@@ -455,7 +448,7 @@ namespace PAY.Tests
             PAY301 pay301 = Ui.Open<PAY301>(main, "mnuPAY301");
             Assert.Equal(4, Items(pay301, "cmbCustNoS").Length);
             Assert.Equal(new[] { "11506", "11512", "11601" }, Items(pay301, "cmbMonth"));
-            string file = Path.Combine(NewFolder(), "post0002.dat");
+            string file = Path.Combine(Ui.NewFolder(), "post0002.dat");
             File.WriteAllText(file, "");
             Ui.Field<OpenFileDialog>(main, "openFileDialog1").FileName = file;
             Assert.Equal(new[] { "C001 王小明", "C002 李小華", "C004 林美玲" }, Items(Ui.Open<PAY305>(main, "mnuPAY305"), "cmbCustNoS"));
@@ -475,7 +468,7 @@ namespace PAY.Tests
         {
             PAY002 main = Ui.Start();
             PAY202 form = Ui.Open<PAY202>(main, "mnuPAY202");
-            Ui.Set(form, "txtFileNameI", Path.Combine(NewFolder(), "import.xls"));
+            Ui.Set(form, "txtFileNameI", Path.Combine(Ui.NewFolder(), "import.xls"));
             Ui.Find<MonthCalendar>(form, "monthCalendar").SetDate(DateTime.Today.AddDays(-1));
             Ui.Click(form, "btnSave");
             Assert.Equal("您所輸入之日期不可小於系統日。", Ui.Messages.Single());
@@ -500,7 +493,7 @@ namespace PAY.Tests
         {
             PAY002 main = Ui.Start();
             Seed();
-            string file = Path.Combine(NewFolder(), "post0002.dat");
+            string file = Path.Combine(Ui.NewFolder(), "post0002.dat");
             File.WriteAllLines(file, new[] { Returned("00000012345678", 2000, "03", "C002", 'J') });
             Ui.Field<OpenFileDialog>(main, "openFileDialog1").FileName = file;
             PAY305 form = Ui.Open<PAY305>(main, "mnuPAY305");

@@ -50,6 +50,14 @@ namespace PAY.Tests
             return main;
         }
 
+        /// <summary>An empty folder of its own under the temp folder.</summary>
+        public static string NewFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "PAYTests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
         public static T Open<T>(PAY002 main, string menu) where T : Form
         {
             main.MainMenuStrip.Items[menu].PerformClick();

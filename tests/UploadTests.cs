@@ -43,7 +43,7 @@ namespace PAY.Tests
         [Fact]
         public void UploadPage_StoresXlsAndRefusesExe()
         {
-            string site = Path.Combine(Path.GetTempPath(), "PAYTests", Guid.NewGuid().ToString("N"));
+            string site = Ui.NewFolder();
             string bin = AppDomain.CurrentDomain.BaseDirectory;
             Directory.CreateDirectory(Path.Combine(site, "bin"));
             foreach (string file in Directory.GetFiles(Path.Combine(bin, "upload")))
