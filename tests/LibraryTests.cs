@@ -32,6 +32,9 @@ namespace PAY.Tests
             Assert.Equal("1151213", DataConvert.ConvertDateE2C(new DateTime(2026, 12, 13), "yyyMMdd"));
             Assert.Equal("20261213", DataConvert.ConvertDateC2E("115/12/13", "yyyyMMdd"));
             Assert.Equal("1150228", DataConvert.ConvertDateE2C(new DateTime(2026, 2, 5), "yyyMM31"));
+            Assert.Equal("1130229", DataConvert.ConvertDateE2C(new DateTime(2024, 2, 29), "yyyMMdd"));
+            Assert.Equal("1130229", DataConvert.ConvertDateE2C(new DateTime(2024, 2, 5), "yyyMM31"));
+            Assert.Equal("0881231", DataConvert.ConvertDateE2C(new DateTime(1999, 12, 31), "yyyMMdd"));
         }
 
         [Fact]
@@ -86,6 +89,8 @@ namespace PAY.Tests
             Assert.Equal("E_" + DateTime.Now.ToString("yyyyMMdd") + "00.txt", Path.GetFileName(file));
             string text = File.ReadAllText(file);
             Assert.True(text.IndexOf("first message") < text.IndexOf("second message"));
+            DateTime logged = DateTime.ParseExact(text.Substring(text.IndexOf("發生時間：") + 5, 19), "yyyy/MM/dd HH:mm:ss", null);
+            Assert.True(Math.Abs((DateTime.Now - logged).TotalMinutes) < 5);
         }
 
         [Fact]

@@ -26,7 +26,7 @@ namespace PELDERIX.Library.ToolKit
                 dt = InputDate;
             }
 
-            dt = dt.AddYears(-1911);
+            FormatString = FormatString.Replace("yyy", (dt.Year - 1911).ToString("000"));
 
             RtnString = dt.ToString(FormatString);
 

@@ -97,11 +97,11 @@ namespace PELDERIX.Library.ToolKit
             //如果來源是字串則直接儲存，否則取Exception的class名稱、Message與StackTrace
             if (Obj.GetType().ToString() == "System.String")
             {
-                strLog = ((string)Obj).ToString() + ",　發生時間：" + DateTime.Now.ToString("yyyy/MM/dd hh:mm:ss") + "";
+                strLog = ((string)Obj).ToString() + ",　發生時間：" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") + "";
             }
             else
             {
-                strLog = ((Exception)Obj).GetType().Name.Replace("'", "''") + "," + ((Exception)Obj).Message.Replace("'", "''") + "," + ((Exception)Obj).StackTrace.Replace("'", "''") + ",　發生時間：" + DateTime.Now.ToString("yyyy/MM/dd hh:mm:ss") + "";
+                strLog = ((Exception)Obj).GetType().Name.Replace("'", "''") + "," + ((Exception)Obj).Message.Replace("'", "''") + "," + ((Exception)Obj).StackTrace.Replace("'", "''") + ",　發生時間：" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") + "";
             }
 
 
