@@ -35,11 +35,27 @@ namespace PAY.Tests
             Assert.Equal("1130229", DataConvert.ConvertDateE2C(new DateTime(2024, 2, 29), "yyyMMdd"));
             Assert.Equal("1130229", DataConvert.ConvertDateE2C(new DateTime(2024, 2, 5), "yyyMM31"));
             Assert.Equal("0881231", DataConvert.ConvertDateE2C(new DateTime(1999, 12, 31), "yyyMMdd"));
+            // a year-month takes no day from today (which February lacks on the 29th to 31st)
+            Assert.Equal("202602", DataConvert.ConvertDateC2E("11502", "yyyyMMdd"));
+        }
+
+        private static string B64(string text)
+        {
+            return Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(text));
         }
 
         [Fact]
         public void EnDecrypt_RoundTripWithEncodedKeyFile()
         {
+            // a value between a leading and a trailing salt, read through a path into the parent folder
+            string folder = Ui.NewFolder();
+            File.WriteAllText(Path.Combine(folder, "salted.key"), B64("<K><secret>" + B64("LEADsecretTRAIL") + "</secret><lead>" + B64("LEAD") + "</lead><trail>" + B64("TRAIL") + "</trail></K>"));
+            Directory.CreateDirectory(Path.Combine(folder, "sub"));
+            EncodedXML salted = new EncodedXML(Path.Combine(folder, "sub", "..", "salted.key"));
+            Assert.Equal(B64("secret"), salted.GetValue("secret", "lead", "trail"));
+            Assert.Equal("secret", salted.GetValue("secret", "lead", "trail", false));
+            Assert.Equal(B64("secret"), salted.GetValue("secret", "lead", "trail", true));
+
             EncodedXML key = new EncodedXML(Data("Test.key"));
             Assert.Equal(8, key.GetKey(false).Length);
             string secret = EnDecrypt.Encrypt("密碼 abc123");
@@ -75,6 +91,14 @@ namespace PAY.Tests
             Assert.True(Files.Fileswriter(file, ",", rows));
             DataTable read = Files.Filesreader(file, "LINE");
             Assert.Equal(new[] { "C001,1500", "C002,2000" }, read.Rows.Cast<DataRow>().Select(r => r["LINE"]));
+
+            // the kept-open writer follows the file each line is meant for
+            string first = Ui.NewFolder() + "\\first.txt", second = Ui.NewFolder() + "\\second.txt";
+            Files.Fileswriter(first, "a1", false, false);
+            Files.Fileswriter(second, "b1", false, true);
+            Files.Fileswriter(first, "a2", true, true);
+            Assert.Equal(new[] { "a1", "a2" }, File.ReadAllLines(first));
+            Assert.Equal(new[] { "b1" }, File.ReadAllLines(second));
         }
 
         [Fact]
@@ -91,6 +115,14 @@ namespace PAY.Tests
             Assert.True(text.IndexOf("first message") < text.IndexOf("second message"));
             DateTime logged = DateTime.ParseExact(text.Substring(text.IndexOf("發生時間：") + 5, 19), "yyyy/MM/dd HH:mm:ss", null);
             Assert.True(Math.Abs((DateTime.Now - logged).TotalMinutes) < 5);
+
+            // a warning gets its own file, and messages logged at once all arrive
+            Log.LogExp("a warning", "W");
+            System.Threading.Tasks.Parallel.For(0, 40, i => Log.LogExp("parallel " + i, "E"));
+            Assert.Equal("a warning", File.ReadAllText(Path.Combine("/tmp/PELDERIXLog", "W_" + DateTime.Now.ToString("yyyyMMdd") + "00.txt")).Split(',')[0]);
+            text = File.ReadAllText(file);
+            Assert.DoesNotContain("a warning", text);
+            Assert.All(Enumerable.Range(0, 40), i => Assert.Contains("parallel " + i + ",", text));
         }
 
         [Fact]
@@ -120,7 +152,9 @@ namespace PAY.Tests
             DataTable rows = new DataTable();
             Assert.Equal(1, Files.ReaderExcelFile(file, "Data", rows));
             Assert.Equal(new object[] { "王小明", 1500.0 }, rows.Rows.Cast<DataRow>().Single().ItemArray);
-            Assert.Equal(-unchecked((int)0x80004005), Files.ReaderExcelFile(file, "Nope", new DataTable()));
+            // a sheet that cannot be read gives the negative error code and keeps the file
+            Assert.Equal(unchecked((int)0x80004005), Files.ReaderExcelFile(file, "Nope", true, new DataTable()));
+            Assert.True(File.Exists(file));
         }
 
         private static DataAccessBase NewDatabase(out string file)

@@ -41,7 +41,7 @@ namespace PELDERIX.Library.ToolKit
             }
 
             string RtnString = "";
-            if (InputDate.Length <= 8)
+            if (InputDate.Length == 8)
             {
                 InputDate = string.Format("{0}/{1}/{2}", InputDate.Substring(0, 4), InputDate.Substring(4, 2), InputDate.Substring(6, 2));
                 DateTime outDT;
@@ -93,11 +93,11 @@ namespace PELDERIX.Library.ToolKit
                     }
                     else
                     {
-                        RtnString = (tempInt + 1911).ToString("0000") + "/" + InputDate.Substring(2, 2) + "/" + DateTime.Today.Day.ToString("00") + "#";
+                        RtnString = (tempInt + 1911).ToString("0000") + "/" + InputDate.Substring(2, 2) + "/01#";
                     }
                     break;
                 case 5:
-                    RtnString = (int.Parse(InputDate.Substring(0, 3)) + 1911).ToString() + "/" + InputDate.Substring(3, 2) + "/" + DateTime.Today.Day.ToString("00") + "#";
+                    RtnString = (int.Parse(InputDate.Substring(0, 3)) + 1911).ToString() + "/" + InputDate.Substring(3, 2) + "/01#";
                     break;
                 case 6:
                 case 7:
@@ -113,7 +113,7 @@ namespace PELDERIX.Library.ToolKit
                 if (DateTime.TryParse(RtnString.Replace("#", ""), out outDT))
                 {
                     FormatString = FormatString.Length > 0 ? FormatString : "yyyy/MM/dd"; //預設yyyy/MM/dd
-                    if ((RtnString.LastIndexOf("#") >= 0) && (FormatString == "yyyyMMdd"))
+                    if ((RtnString.LastIndexOf("#") >= 0) && (FormatString == "yyyyMMdd" || FormatString.LastIndexOf("31") >= 0))
                     {
                         FormatString = FormatString.Replace("dd", "");
                         if (FormatString.LastIndexOf("31") >= 0)

@@ -58,8 +58,7 @@ namespace PELDERIX.Library.ToolKit
         {
             try
             {
-                //處理開啟含有"../"檔名
-                string base64Text = File.ReadAllText(fileName.Replace("..", ""), System.Text.Encoding.UTF8);
+                string base64Text = File.ReadAllText(fileName, System.Text.Encoding.UTF8);
                 byte[] rawData = Convert.FromBase64String(base64Text);
                 string realText = System.Text.Encoding.UTF8.GetString(rawData);
 
@@ -70,6 +69,7 @@ namespace PELDERIX.Library.ToolKit
             catch (Exception)
             {
                 _xmlDoc = null;
+                throw;
             }
         }
 
@@ -253,13 +253,13 @@ namespace PELDERIX.Library.ToolKit
                 string targetEncodedText = rootNode.SelectNodes(targetName)[0].InnerText;
                 string leadingSaltEncodedText = rootNode.SelectNodes(leadingSaltName)[0].InnerText;
                 string trailingSaltEncodedText = rootNode.SelectNodes(trailingSaltName)[0].InnerText;
-                string noneleadingData = targetEncodedText.Substring(leadingSaltEncodedText.Length - 1);
+                string noneleadingData = targetEncodedText.Substring(leadingSaltEncodedText.Length);
                 string confidentData = string.Empty;
 
                 targetEncodedText = GetValue(targetName, false);
                 leadingSaltEncodedText = GetValue(leadingSaltName, false);
                 trailingSaltEncodedText = GetValue(trailingSaltName, false);
-                noneleadingData = targetEncodedText.Substring(leadingSaltEncodedText.Length - 1);
+                noneleadingData = targetEncodedText.Substring(leadingSaltEncodedText.Length);
                 confidentData = noneleadingData.Substring(0, noneleadingData.Length - trailingSaltEncodedText.Length);
 
                 return GetEncodedString(confidentData);
@@ -285,13 +285,13 @@ namespace PELDERIX.Library.ToolKit
                 string targetEncodedText = rootNode.SelectNodes(targetName)[0].InnerText;
                 string leadingSaltEncodedText = rootNode.SelectNodes(leadingSaltName)[0].InnerText;
                 string trailingSaltEncodedText = rootNode.SelectNodes(trailingSaltName)[0].InnerText;
-                string noneleadingData = targetEncodedText.Substring(leadingSaltEncodedText.Length - 1);
+                string noneleadingData = targetEncodedText.Substring(leadingSaltEncodedText.Length);
                 string confidentData = string.Empty;
 
-                targetEncodedText = GetValue(targetName, isEncoded);
-                leadingSaltEncodedText = GetValue(leadingSaltName, isEncoded);
-                trailingSaltEncodedText = GetValue(trailingSaltName, isEncoded);
-                noneleadingData = targetEncodedText.Substring(leadingSaltEncodedText.Length - 1);
+                targetEncodedText = GetValue(targetName, false);
+                leadingSaltEncodedText = GetValue(leadingSaltName, false);
+                trailingSaltEncodedText = GetValue(trailingSaltName, false);
+                noneleadingData = targetEncodedText.Substring(leadingSaltEncodedText.Length);
                 confidentData = noneleadingData.Substring(0, noneleadingData.Length - trailingSaltEncodedText.Length);
 
                 if (isEncoded)

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Text;
 using System.IO;
+using System.Runtime.CompilerServices;
 
 using System.Data.OleDb;
 
@@ -13,6 +14,7 @@ namespace PELDERIX.Library.ToolKit
     public partial class Files
     {
         private static StreamWriter ssw;
+        private static string sswFullName;
 
         private Files()
         {
@@ -126,13 +128,21 @@ namespace PELDERIX.Library.ToolKit
         /// <param name="IsCreate">是否建立。</param>
         /// <param name="IsClose">動作是否結束。</param>
         /// <returns>true，寫入成功；false，寫入失敗。</returns>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static bool Fileswriter(string FullName, string Str, bool IsCreate, bool IsClose)
         {
             string path = strReverse(FullName);
 
+            //另一個檔案的寫入尚未結束時，先關閉該檔
+            if (ssw != null && sswFullName != FullName)
+            {
+                ssw.Close();
+                ssw = null;
+            }
             if (ssw == null)
             {
                 ssw = new StreamWriter(FullName, IsCreate, System.Text.Encoding.Default);
+                sswFullName = FullName;
             }
             try
             {
@@ -303,7 +313,7 @@ namespace PELDERIX.Library.ToolKit
             }
             catch (OleDbException ex)
             {
-                ErrorCode = ex.ErrorCode * -1;
+                ErrorCode = ex.ErrorCode;
                 dt = null;
             }
             finally
@@ -352,7 +362,7 @@ namespace PELDERIX.Library.ToolKit
         {
             DataTable dtbConn;
             string filename = strReverse(fullname);
-            filename = strReverse(filename.Substring(0, filename.IndexOf("\\")));
+            filename = strReverse(filename.IndexOf("\\") < 0 ? filename : filename.Substring(0, filename.IndexOf("\\")));
 
             try
             {

@@ -3,6 +3,7 @@ using System.Data;
 
 using System.Configuration;
 using System.IO;
+using System.Runtime.CompilerServices;
 
 using PELDERIX.Library.ToolKit;
 
@@ -54,6 +55,7 @@ namespace PELDERIX.Library.ToolKit
         /// </summary>
         /// <param name="Obj">訊息</param>
         /// <param name="MsgType">檢查用(E=Error, W=Warning)</param>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private static void Writer(object Obj, string MsgType)
         {
             #region 正常訊息和錯誤訊息
@@ -101,7 +103,7 @@ namespace PELDERIX.Library.ToolKit
             }
             else
             {
-                strLog = ((Exception)Obj).GetType().Name.Replace("'", "''") + "," + ((Exception)Obj).Message.Replace("'", "''") + "," + ((Exception)Obj).StackTrace.Replace("'", "''") + ",　發生時間：" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") + "";
+                strLog = ((Exception)Obj).GetType().Name.Replace("'", "''") + "," + ((Exception)Obj).Message.Replace("'", "''") + "," + (((Exception)Obj).StackTrace ?? "").Replace("'", "''") + ",　發生時間：" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") + "";
             }
 
 
@@ -120,7 +122,7 @@ namespace PELDERIX.Library.ToolKit
                 }
                 else
                 {
-                    Array FileArray = Files.GetDirectoryFilesAmount(ErrorLogPath);
+                    Array FileArray = new DirectoryInfo(ErrorLogPath).GetFiles(MsgType + "_*"); //只取同一訊息類別的檔案
                     if (FileArray != null && FileArray.GetLength(0) > 0)
                     {
                         Array.Sort(FileArray, new CompareFileInfo());//將檔案依時間來排序
