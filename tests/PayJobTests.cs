@@ -192,6 +192,8 @@ namespace PAY.Tests
         {
             PAY002 main = Ui.Start();
             Seed();
+            // a second case code other than 'P' belongs to the same giro type 'J'
+            Ui.Sql("INSERT INTO RECEIPT (RECIDAY, ITEM, CUSTNO, CUSTNAME, IDNO, RECIMNTH, [CASE], ACCTNO, AMOUNT, DELMARK) VALUES ('1151210', 'A001', 'C005', '張小英', 'E223456789', '11512', 'X', '11223344', 300, 0)");
             Ui.Sql("UPDATE COMPANY SET GIRONO='11112222'");
             PAY204 form = Ui.Open<PAY204>(main, "mnuPAY204");
             string folder = Ui.NewFolder();
@@ -213,12 +215,12 @@ namespace PAY.Tests
             Ui.Click(form, "btnSave");
             string[] lines = File.ReadAllLines(Path.Combine(folder, "post0002.dat"));
             Assert.All(lines, line => Assert.Equal(120, line.Length));
-            Assert.Equal(new[] { "1J", "2J", "1H", "2H" }, lines.Select(line => line.Substring(0, 1) + line.Substring(108, 1)));
+            Assert.Equal(new[] { "1J", "2J", "2J", "1H", "2H" }, lines.Select(line => line.Substring(0, 1) + line.Substring(108, 1)));
             Assert.Equal("1" + new string(' ', 16) + "A121151210" + "1", lines[0].Substring(0, 28));
-            Assert.Equal("0000000000200000" + "0000000001", lines[0].Substring(53, 26));
-            Assert.Equal("00012361234569" + "00000000150000", lines[3].Substring(27, 28));
-            Assert.Equal("99A123456789C001", lines[3].Substring(62, 16));
-            Assert.Equal("11112222", lines[3].Substring(112));
+            Assert.Equal("0000000000230000" + "0000000002", lines[0].Substring(53, 26));
+            Assert.Equal("00012361234569" + "00000000150000", lines[4].Substring(27, 28));
+            Assert.Equal("99A123456789C001", lines[4].Substring(62, 16));
+            Assert.Equal("11112222", lines[4].Substring(112));
             DataTable codes = Ui.Query("SELECT DISTINCT ENCODE FROM RECEIPT WHERE RECIDAY='1151210'");
             Assert.Equal(32, codes.Rows.Cast<DataRow>().Single()[0].ToString().Length);
 
@@ -226,7 +228,7 @@ namespace PAY.Tests
             Assert.Equal(folder, Ui.Find<TextBox>(check, "txtFileName").Text);
             Ui.Click(check, "btnSave");
             DataTable totals = (DataTable)Ui.Find<DataGridView>(check, "dg1").DataSource;
-            Assert.Equal(new object[] { "劃撥", 1L, 2000L, 1L, 2000L, "相符" }, totals.Rows[0].ItemArray);
+            Assert.Equal(new object[] { "劃撥", 2L, 2300L, 2L, 2300L, "相符" }, totals.Rows[0].ItemArray);
             Assert.Equal(new object[] { "存簿", 1L, 1500L, 1L, 1500L, "相符" }, totals.Rows[1].ItemArray);
             main.Close();
         }
@@ -337,6 +339,8 @@ namespace PAY.Tests
             Assert.Contains("客戶代發失敗通知單", notice);
             Assert.Contains("strCompName：好公司\nstrChief：王主管\nstrStaff：李經辦", notice);
             Assert.Contains("共 2 筆", notice);
+            // the returned file is no longer held open
+            File.AppendAllText(file, "");
             main.Close();
         }
     
@@ -426,6 +430,15 @@ namespace PAY.Tests
             Restore(main, OldLayoutDatabase(folder));
             Assert.Equal(Library.MessageBySystem.RestoreSuccess, Ui.Messages.Last());
             AssertConverted();
+
+            // a file that is not there, and an old file lacking a column, leave the database as it was
+            Restore(main, Path.Combine(folder, "NONE.MDB"));
+            Assert.Contains("NONE.MDB", Ui.Messages.Last());
+            string lacking = OldLayoutDatabase(Ui.NewFolder());
+            new DataAccessBase("Mono.Data.Sqlite", "Data Source=" + lacking).RunSQL("ALTER TABLE RECEIPT DROP COLUMN WK");
+            Restore(main, lacking);
+            Assert.NotEqual(Library.MessageBySystem.RestoreSuccess, Ui.Messages.Last());
+            AssertConverted();
             main.Close();
         }
     
@@ -464,7 +477,7 @@ namespace PAY.Tests
         }
 
         [Fact]
-        public void Pay202_ImportRefusesPastDate()
+        public void Pay202_ImportRefusesPastDateAndMissingFile()
         {
             PAY002 main = Ui.Start();
             PAY202 form = Ui.Open<PAY202>(main, "mnuPAY202");
@@ -472,6 +485,12 @@ namespace PAY.Tests
             Ui.Find<MonthCalendar>(form, "monthCalendar").SetDate(DateTime.Today.AddDays(-1));
             Ui.Click(form, "btnSave");
             Assert.Equal("您所輸入之日期不可小於系統日。", Ui.Messages.Single());
+
+            Ui.Find<MonthCalendar>(form, "monthCalendar").SetDate(DateTime.Today);
+            Ui.Answers.Enqueue(DialogResult.OK);
+            Ui.Click(form, "btnSave");
+            Assert.Contains("import.xls", Ui.Messages.Last());
+            Assert.Equal(Cursors.Default, form.Cursor);
             main.Close();
         }
 

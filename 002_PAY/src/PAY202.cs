@@ -531,7 +531,15 @@ namespace PAY
             // rebuilds the same path from txtFileNameI.Text and deletes it after reading, so both
             // expressions must yield the same path.
             string strFileName = Application.StartupPath + "\\Tmp\\" + Path.GetFileName(txtFileNameI.Text);
-            File.Copy(txtFileNameI.Text, strFileName, true);
+            try
+            {
+                File.Copy(txtFileNameI.Text, strFileName, true);
+            }
+            catch (Exception ex)
+            {
+                PAY.Library.PAY_LIB.ShowMessage(ex.Message);
+                return false;
+            }
 
             //判斷是否有項目
             string itemName = GetFileItemName(strFileName);
@@ -621,6 +629,8 @@ namespace PAY
         {
             thread = new Thread(new ThreadStart(btnSaveClickByInput));
             this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
+            // Set before the first tick, which treats false as finished.
+            ISRUNNING = true;
             thread.Start();
             timer1.Enabled = true;
         }
@@ -628,7 +638,6 @@ namespace PAY
         {
             try
             {
-                // Set on the worker itself; timer1 treats false as finished.
                 ISRUNNING = true;
                 string strFileName = Application.StartupPath + "\\Tmp\\" + Path.GetFileName(txtFileNameI.Text);
                 string itemName = "";

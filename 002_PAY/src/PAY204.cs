@@ -280,8 +280,8 @@ namespace PAY
             strSQL += "FROM [RECEIPT] AS A ";
             strSQL += "WHERE A.RECIDAY=@RECIDAY ";
             strSQL += "AND A.AMOUNT <> 0 AND A.DELMARK=FALSE ";
-            strSQL += "GROUP BY A.[CASE] ";
-            strSQL += "ORDER BY A.[CASE]";
+            strSQL += "GROUP BY IIF(A.[CASE]='P', 'H', 'J') ";
+            strSQL += "ORDER BY IIF(A.[CASE]='P', 'H', 'J')";
             #endregion
 
             #region parameter
@@ -299,7 +299,7 @@ namespace PAY
             strSQL += "FROM [RECEIPT] AS A ";
             strSQL += "WHERE A.RECIDAY=@RECIDAY ";
             strSQL += "AND A.AMOUNT <> 0 AND A.DELMARK=FALSE ";
-            strSQL += "ORDER BY A.[CASE]";
+            strSQL += "ORDER BY IIF(A.[CASE]='P', 'H', 'J') DESC";
             #endregion
 
             #region parameter
@@ -318,9 +318,9 @@ namespace PAY
             // old file. With no rows the file is left empty. Encoding.ASCII writes any non-ASCII
             // character as '?'.
             StreamWriter sw = new StreamWriter(strFileName, true, Encoding.ASCII);
-            // A total line is written whenever CASE_TYPE changes. Rows are ordered by [CASE], so
-            // each type forms one run and gets one total line ahead of its detail lines. Order
-            // within a type is not fixed.
+            // A total line is written whenever CASE_TYPE changes. Rows are ordered by CASE_TYPE
+            // (J before H), so each type forms one run and gets one total line ahead of its detail
+            // lines. Order within a type is not fixed.
             for (int i = 0; i < dtReceiv.Rows.Count; i++)
             {
                 strItem = PAY_LIB.GetStringValue(dtReceiv.Rows[i]["CASE_TYPE"]);
@@ -328,7 +328,7 @@ namespace PAY
                 if (strPreItem != strItem)
                 {
                     // CASE_TYPE is 'H' for [CASE]='P' and 'J' for any other case, the same mapping
-                    // as in the total query. Only the first matching total row is used.
+                    // the total query groups by, so each type has exactly one total row.
                     DataRow[] dRows=dtHeader.Select("[CASE_TYPE]='"+strItem+"'");
                     InsertGroupValue(ref sw, dRows[0], strCOMID, strReciDay, strGiroNo);
                 }

@@ -132,6 +132,7 @@ namespace PAY {
                 PAY30100.MONTH = this.cmbMonth.Text.Replace("//", "");
             }
             PAY30100_hwd.ShowDialog();
+            PAY30100_hwd.Dispose();
         }
 
         private void btnPrintClick() {
@@ -151,6 +152,7 @@ namespace PAY {
             PAY301R01 report = new PAY301R01();
             report.SetDataSource(rptData);
             PAY_LIB.SetPrint(this.printDialog1, report, 1);
+            report.Dispose();
         }
 
         private void rb1_CheckedChanged(object sender, EventArgs e) {

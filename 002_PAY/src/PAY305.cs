@@ -195,6 +195,7 @@ namespace PAY
             }
 
             frmPAY30500.ShowDialog();
+            frmPAY30500.Dispose();
         }
 
         private void btnPrintClick()
@@ -243,6 +244,7 @@ namespace PAY
                 ds.Tables["RptTable1"].DefaultView.Sort = "CUSTNO";
                 rpt.SetDataSource(ds.Tables["RptTable1"].DefaultView);
                 PAY_LIB.SetPrint(printDialog1, rpt, 1);
+                rpt.Dispose();
             }
             else if (rbFail.Checked)
             {
@@ -263,6 +265,7 @@ namespace PAY
                 // literal.
                 rpt.DataDefinition.FormulaFields["strIsShowIdNo"].Text = "'" + PAY30500.IsShowIdNo + "'";
                 PAY_LIB.SetPrint(printDialog1, rpt, 1);
+                rpt.Dispose();
             }
             else if (rbAdvice.Checked)
             {
@@ -276,6 +279,7 @@ namespace PAY
                 rpt.DataDefinition.FormulaFields["strChief"].Text = "'" + strCompanyInfo[1] + "'";
                 rpt.DataDefinition.FormulaFields["strStaff"].Text = "'" + strCompanyInfo[2] + "'";
                 PAY_LIB.SetPrint(printDialog1, rpt, 1);
+                rpt.Dispose();
             }
 
         }
@@ -343,107 +347,109 @@ namespace PAY
 
             // Only records starting with "2" are detail lines. Every detail line must reach offset
             // 108 (109 characters), or Substring throws.
-            StreamReader sr = new StreamReader(strFileName);
             int iDateLength = -1;
             int iCost = -1;
 
-            while (sr.Peek() >= 0)
+            using (StreamReader sr = new StreamReader(strFileName))
             {
-                string strLineData = sr.ReadLine();
-
-                if (strLineData.Substring(0, 1) != "2")
+                while (sr.Peek() >= 0)
                 {
-                    continue;
-                }
-                
-                // The file version is read from the first detail line only, and its offsets are
-                // used for all later lines.
-                if (iDateLength == -1)
-                {
-                    string FileVer = PAY_LIB.GetMediaDetailFileVer(strLineData);
+                    string strLineData = sr.ReadLine();
 
-                    switch (FileVer)
+                    if (strLineData.Substring(0, 1) != "2")
                     {
-                        // Version 3.0 has a 7-digit date and shifts the account and amount fields
-                        // one place right; unknown versions use the 2.0 layout.
-                        case "2.0":
-                            iDateLength = 6;
-                            iCost = 0;
-                            break;
-                        case "3.0":
-                            iDateLength = 7;
-                            iCost = 1;
-                            break;
-                        default:
-                            iDateLength = 6;
-                            iCost = 0;
-                            break;
+                        continue;
+                    }
+                
+                    // The file version is read from the first detail line only, and its offsets are
+                    // used for all later lines.
+                    if (iDateLength == -1)
+                    {
+                        string FileVer = PAY_LIB.GetMediaDetailFileVer(strLineData);
+
+                        switch (FileVer)
+                        {
+                            // Version 3.0 has a 7-digit date and shifts the account and amount fields
+                            // one place right; unknown versions use the 2.0 layout.
+                            case "2.0":
+                                iDateLength = 6;
+                                iCost = 0;
+                                break;
+                            case "3.0":
+                                iDateLength = 7;
+                                iCost = 1;
+                                break;
+                            default:
+                                iDateLength = 6;
+                                iCost = 0;
+                                break;
+                        }
+
+                    }                
+
+                    // The status and reason offsets (62 and 64) are the same in both layouts.
+                    string strStatus = strLineData.Substring(62, 2);
+
+                    if (!IsRptTypeData(strStatus, strRptType))
+                    {
+                        continue;
                     }
 
-                }                
+                    //日期格式化
+                    string strRECSendDay = PAY_LIB.SetDateFormat(strLineData.Substring(20, iDateLength).PadLeft(7, '0'));
 
-                // The status and reason offsets (62 and 64) are the same in both layouts.
-                string strStatus = strLineData.Substring(62, 2);
+                    //取客戶名稱
+                    string strCustNo = strLineData.Substring(74, 16).Trim();
 
-                if (!IsRptTypeData(strStatus, strRptType))
-                {
-                    continue;
-                }
+                    // Customers missing from the CUSTOMER table are left out of every report type.
+                    if (ldCustName[strCustNo] == null)
+                    {
+                        continue;
+                    }
 
-                //日期格式化
-                string strRECSendDay = PAY_LIB.SetDateFormat(strLineData.Substring(20, iDateLength).PadLeft(7, '0'));
+                    string strReason = strLineData.Substring(64, 10);
 
-                //取客戶名稱
-                string strCustNo = strLineData.Substring(74, 16).Trim();
+                    //過濾客戶編號           
+                    if (strCustNoRange[0] != "" && strCustNo.CompareTo(strCustNoRange[0]) < 0)
+                    {
+                        continue;
+                    }
 
-                // Customers missing from the CUSTOMER table are left out of every report type.
-                if (ldCustName[strCustNo] == null)
-                {
-                    continue;
-                }
+                    if (strCustNoRange[1] != "" && strCustNo.CompareTo(strCustNoRange[1]) > 0)
+                    {
+                        continue;
+                    }
 
-                string strReason = strLineData.Substring(64, 10);
+                    //金額
+                    double dMoney = double.Parse(strLineData.Substring(40 + iCost, 12));
+                    string strMoney = dMoney.ToString();
 
-                //過濾客戶編號           
-                if (strCustNoRange[0] != "" && strCustNo.CompareTo(strCustNoRange[0]) < 0)
-                {
-                    continue;
-                }
+                    //還款代碼
+                    string strReCase = strLineData.Substring(108, 1);
 
-                if (strCustNoRange[1] != "" && strCustNo.CompareTo(strCustNoRange[1]) > 0)
-                {
-                    continue;
-                }
+                    //帳號
+                    string strAcctNo = strLineData.Substring(26 + iCost, 14);
 
-                //金額
-                double dMoney = double.Parse(strLineData.Substring(40 + iCost, 12));
-                string strMoney = dMoney.ToString();
-
-                //還款代碼
-                string strReCase = strLineData.Substring(108, 1);
-
-                //帳號
-                string strAcctNo = strLineData.Substring(26 + iCost, 14);
-
-                string strTmpAcctNo = "";
+                    string strTmpAcctNo = "";
                 
-                // Case "J" keeps only account characters from index 6 on. Other cases print the
-                // first 7 and last 7 characters as "xxx / yyy".
-                if (strReCase == "J")
-                {
-                    strTmpAcctNo = PAY_LIB.SetGiroNo(strAcctNo.Substring(6));
-                }
-                else
-                {
-                    strTmpAcctNo = PAY_LIB.SetAcctNo(strAcctNo.Substring(0, 7)) + " / " + PAY_LIB.SetAcctNo(strAcctNo.Substring(7));
-                }
+                    // Case "J" keeps only account characters from index 6 on. Other cases print the
+                    // first 7 and last 7 characters as "xxx / yyy".
+                    if (strReCase == "J")
+                    {
+                        strTmpAcctNo = PAY_LIB.SetGiroNo(strAcctNo.Substring(6));
+                    }
+                    else
+                    {
+                        strTmpAcctNo = PAY_LIB.SetAcctNo(strAcctNo.Substring(0, 7)) + " / " + PAY_LIB.SetAcctNo(strAcctNo.Substring(7));
+                    }
 
-                // Fields are joined with ':' and records with '^'. GenerateRptData splits on
-                // these, so no field may contain either character.
-                strTmp = strTmp + strFlagin + strCustNo + ":" + ldCustName[strCustNo].ToString() + ":" +
-                    strRECSendDay + ":" + strTmpAcctNo + ":" + strMoney + ":" + strReCase + ":" + strStatus + ":" + strReason;
+                    // Fields are joined with ':' and records with '^'. GenerateRptData splits on
+                    // these, so no field may contain either character.
+                    strTmp = strTmp + strFlagin + strCustNo + ":" + ldCustName[strCustNo].ToString() + ":" +
+                        strRECSendDay + ":" + strTmpAcctNo + ":" + strMoney + ":" + strReCase + ":" + strStatus + ":" + strReason;
 
-                strFlagin = "^";
+                    strFlagin = "^";
+                }
             }
 
             // With no matching line this returns one empty string, not an empty array, which is

@@ -222,6 +222,8 @@ namespace PAY
 			thread = new Thread( new ThreadStart(btnSaveClickByInput) );
 
 			this.Cursor = Cursors.WaitCursor;
+			// Set before the first tick, which treats false as finished.
+			ISRUNNING = true;
 			thread.Start();
 			timer1.Enabled = true;
 			this.Cursor = Cursors.Default;

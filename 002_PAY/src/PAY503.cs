@@ -310,35 +310,42 @@ namespace PAY
                     }
                     break;
                 case DataAccessType.mdb:
-                    // 將欲回復之DB複製至「PAYBAK.MDB」
-                    System.IO.File.Copy(strSrcFileName, Application.StartupPath + "\\Tmp\\PAYBAK.MDB", true);
-
-                    // IsOldMdb reads COMPANY through "ConnectionTmp", so the chosen file is copied
-                    // to PAYBAK.MDB first. A new-layout file replaces the live database as it is,
-                    // while an old-layout one goes through the same conversion as an extracted
-                    // archive.
-                    if (!IsOldMdb())
-                    {
-                        // 備份資料回復
-                        System.IO.File.Copy(Application.StartupPath + "\\Tmp\\PAYBAK.MDB", strDescFileName, true);
-                        PAY_LIB.ShowMessage(MessageBySystem.RestoreSuccess);
-                    }
-                    else
-                    {
-                        // 將本系統資料庫備份為「PAYNOW.MDB」，並將「PAYTMP.MDB」複製至本系統資料庫位置
-                        System.IO.File.Copy(strDescFileName, Application.StartupPath + "\\Tmp\\PAYNOW.MDB", true);
-                        System.IO.File.Copy(Application.StartupPath + "\\Tmp\\PAYTMP.MDB", strDescFileName, true);
-
-                        DataBaseTransfer(strDescFileName);
-                    }
-
                     try
                     {
-                        System.IO.File.Delete(Application.StartupPath + "\\Tmp\\PAYNOW.MDB");
-                        System.IO.File.Delete(Application.StartupPath + "\\Tmp\\PAYBAK.MDB");
+                        // 將欲回復之DB複製至「PAYBAK.MDB」
+                        System.IO.File.Copy(strSrcFileName, Application.StartupPath + "\\Tmp\\PAYBAK.MDB", true);
+
+                        // IsOldMdb reads COMPANY through "ConnectionTmp", so the chosen file is copied
+                        // to PAYBAK.MDB first. A new-layout file replaces the live database as it is,
+                        // while an old-layout one goes through the same conversion as an extracted
+                        // archive.
+                        if (!IsOldMdb())
+                        {
+                            // 備份資料回復
+                            System.IO.File.Copy(Application.StartupPath + "\\Tmp\\PAYBAK.MDB", strDescFileName, true);
+                            PAY_LIB.ShowMessage(MessageBySystem.RestoreSuccess);
+                        }
+                        else
+                        {
+                            // 將本系統資料庫備份為「PAYNOW.MDB」，並將「PAYTMP.MDB」複製至本系統資料庫位置
+                            System.IO.File.Copy(strDescFileName, Application.StartupPath + "\\Tmp\\PAYNOW.MDB", true);
+                            System.IO.File.Copy(Application.StartupPath + "\\Tmp\\PAYTMP.MDB", strDescFileName, true);
+
+                            DataBaseTransfer(strDescFileName);
+                        }
+
+                        try
+                        {
+                            System.IO.File.Delete(Application.StartupPath + "\\Tmp\\PAYNOW.MDB");
+                            System.IO.File.Delete(Application.StartupPath + "\\Tmp\\PAYBAK.MDB");
+                        }
+                        catch
+                        {
+                        }
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        PAY_LIB.ShowMessage(ex.Message);
                     }
                     break;
             }
@@ -372,10 +379,19 @@ namespace PAY
             DataAccessBase objSrcConnection = new DataAccessBase();
             DataAccessBase objDescConnection = new DataAccessBase();
 
-            string strErr = InsertAllTable(objDescConnection, objSrcConnection);
-            // A non-empty message means a table failed part-way, so the live database saved as
-            // PAYNOW.MDB is copied back over the target before the message is shown. This is how
-            // the current database is put back after a failed conversion.
+            string strErr;
+            try
+            {
+                strErr = InsertAllTable(objDescConnection, objSrcConnection);
+            }
+            catch (Exception ex)
+            {
+                strErr = ex.Message;
+            }
+            // A non-empty message means a table failed part-way (or a row could not be read), so
+            // the live database saved as PAYNOW.MDB is copied back over the target before the
+            // message is shown. This is how the current database is put back after a failed
+            // conversion.
             if (strErr != "")
             {
                 // 將本系統的名稱為「PAYNOW.MDB」的資料庫複製至目標來源
@@ -444,36 +460,38 @@ namespace PAY
             // In the old layout the COMPANY columns have Chinese names, the same column IsOldMdb
             // checks. Each one is mapped by name to its current English column.
             string strSQL = "SELECT * FROM COMPANY";
-            OleDbDataReader objReader = (OleDbDataReader) tempDbClass.RunSQL(strSQL, "ConnectionTmp");
-            // A null reader skips the table without inserting anything. The caller then decides
-            // from ErrorMsg whether this was a failure.
-            if (objReader != null)
+            using (OleDbDataReader objReader = (OleDbDataReader) tempDbClass.RunSQL(strSQL, "ConnectionTmp"))
             {
-                while (objReader.Read())
+                // A null reader skips the table without inserting anything. The caller then decides
+                // from ErrorMsg whether this was a failure.
+                if (objReader != null)
                 {
-                    string strInsertSQL = "INSERT INTO COMPANY ";
-                    strInsertSQL += "(COMPNAME, OWNER, CHIEF, STAFF, TELNO, FAXNO, ACCTOFF, ACCTNAME, GIRONO, COMID, ADDRESS) ";
-                    strInsertSQL += "VALUES ";
-                    strInsertSQL += "(@COMPNAME, @OWNER, @CHIEF, @STAFF, @TELNO, @FAXNO, @ACCTOFF, @ACCTNAME, @GIRONO, @COMID, @ADDRESS) ";
-                    OleDbParameter[] parameters = 
-                    { 
-                        new OleDbParameter("@COMPNAME", PAY_LIB.GetStringValue(objReader["公司名稱"])), 
-                        new OleDbParameter("@OWNER", PAY_LIB.GetStringValue(objReader["公司負責人"])), 
-                        new OleDbParameter("@CHIEF", PAY_LIB.GetStringValue(objReader["主管"])), 
-                        new OleDbParameter("@STAFF", PAY_LIB.GetStringValue(objReader["經辦"])), 
-                        new OleDbParameter("@TELNO", PAY_LIB.GetStringValue(objReader["公司電話"])),
-                        new OleDbParameter("@FAXNO", PAY_LIB.GetStringValue(objReader["傳真機號碼"])),
-                        new OleDbParameter("@ACCTOFF", PAY_LIB.GetStringValue(objReader["受託局號"])),
-                        new OleDbParameter("@ACCTNAME", PAY_LIB.GetStringValue(objReader["受託局名"])),
-                        new OleDbParameter("@GIRONO", PAY_LIB.GetStringValue(objReader["撥款劃撥帳號"])),
-                        new OleDbParameter("@COMID", PAY_LIB.GetStringValue(objReader["媒體管制號碼"])),
-                        new OleDbParameter("@ADDRESS", PAY_LIB.GetStringValue(objReader["公司地址"]))
-                    };
-                    // Rows are inserted one at a time as read, with no check for duplicates in the
-                    // target.
-                    descDbClass.Transaction(strInsertSQL, parameters, false, "default");
+                    while (objReader.Read())
+                    {
+                        string strInsertSQL = "INSERT INTO COMPANY ";
+                        strInsertSQL += "(COMPNAME, OWNER, CHIEF, STAFF, TELNO, FAXNO, ACCTOFF, ACCTNAME, GIRONO, COMID, ADDRESS) ";
+                        strInsertSQL += "VALUES ";
+                        strInsertSQL += "(@COMPNAME, @OWNER, @CHIEF, @STAFF, @TELNO, @FAXNO, @ACCTOFF, @ACCTNAME, @GIRONO, @COMID, @ADDRESS) ";
+                        OleDbParameter[] parameters = 
+                        { 
+                            new OleDbParameter("@COMPNAME", PAY_LIB.GetStringValue(objReader["公司名稱"])), 
+                            new OleDbParameter("@OWNER", PAY_LIB.GetStringValue(objReader["公司負責人"])), 
+                            new OleDbParameter("@CHIEF", PAY_LIB.GetStringValue(objReader["主管"])), 
+                            new OleDbParameter("@STAFF", PAY_LIB.GetStringValue(objReader["經辦"])), 
+                            new OleDbParameter("@TELNO", PAY_LIB.GetStringValue(objReader["公司電話"])),
+                            new OleDbParameter("@FAXNO", PAY_LIB.GetStringValue(objReader["傳真機號碼"])),
+                            new OleDbParameter("@ACCTOFF", PAY_LIB.GetStringValue(objReader["受託局號"])),
+                            new OleDbParameter("@ACCTNAME", PAY_LIB.GetStringValue(objReader["受託局名"])),
+                            new OleDbParameter("@GIRONO", PAY_LIB.GetStringValue(objReader["撥款劃撥帳號"])),
+                            new OleDbParameter("@COMID", PAY_LIB.GetStringValue(objReader["媒體管制號碼"])),
+                            new OleDbParameter("@ADDRESS", PAY_LIB.GetStringValue(objReader["公司地址"]))
+                        };
+                        // Rows are inserted one at a time as read, with no check for duplicates in the
+                        // target.
+                        descDbClass.Transaction(strInsertSQL, parameters, false, "default");
+                    }
+                    objReader.Close();
                 }
-                objReader.Close();
             }
         }
 
@@ -483,32 +501,34 @@ namespace PAY
         private void InsertCustomer(DataAccessBase tempDbClass, DataAccessBase descDbClass)
         {
             string strSQL = "SELECT * FROM CUSTOMER";
-            OleDbDataReader objReader = (OleDbDataReader)tempDbClass.RunSQL(strSQL, "ConnectionTmp");
-            if (objReader != null)
+            using (OleDbDataReader objReader = (OleDbDataReader)tempDbClass.RunSQL(strSQL, "ConnectionTmp"))
             {
-                while (objReader.Read())
+                if (objReader != null)
                 {
-                    string strInsertSQL = "INSERT INTO CUSTOMER ";
-                    strInsertSQL += "(CUSTNO, CUSTNAME, IDNO, [CASE], GIRONO, ACCTOFF, ACCTNO, TELNO, ADDRESS, [TIME], DELMARK) ";
-                    strInsertSQL += "VALUES ";
-                    strInsertSQL += "(@CUSTNO, @CUSTNAME, @IDNO, @CASE, @GIRONO, @ACCTOFF, @ACCTNO, @TELNO, @ADDRESS, @TIME, @DELMARK) ";
-                    OleDbParameter[] parameters = 
-                    { 
-                        new OleDbParameter("@CUSTNO", PAY_LIB.GetStringValue(objReader["CUSTNO"])), 
-                        new OleDbParameter("@CUSTNAME", PAY_LIB.GetStringValue(objReader["CUSNAME"])), 
-                        new OleDbParameter("@IDNO", PAY_LIB.GetStringValue(objReader["IDNO"])), 
-                        new OleDbParameter("@CASE", PAY_LIB.GetStringValue(objReader["CASE"])), 
-                        new OleDbParameter("@GIRONO", PAY_LIB.GetStringValue(objReader["GIRONO"])),
-                        new OleDbParameter("@ACCTOFF", PAY_LIB.GetStringValue(objReader["ACCTOFF"])),
-                        new OleDbParameter("@ACCTNO", PAY_LIB.GetStringValue(objReader["ACCTNO"])),
-                        new OleDbParameter("@TELNO", PAY_LIB.GetStringValue(objReader["TELNO"])),
-                        new OleDbParameter("@ADDRESS", PAY_LIB.GetStringValue(objReader["ADDRESS"])),
-                        new OleDbParameter("@TIME", GetNewDateFormat(objReader["TIME"], 5)),
-                        new OleDbParameter("@DELMARK", PAY_LIB.GetBooleanValue(objReader["DELMARK"]))
-                    };
-                    descDbClass.Transaction(strInsertSQL, parameters, false, "default");
+                    while (objReader.Read())
+                    {
+                        string strInsertSQL = "INSERT INTO CUSTOMER ";
+                        strInsertSQL += "(CUSTNO, CUSTNAME, IDNO, [CASE], GIRONO, ACCTOFF, ACCTNO, TELNO, ADDRESS, [TIME], DELMARK) ";
+                        strInsertSQL += "VALUES ";
+                        strInsertSQL += "(@CUSTNO, @CUSTNAME, @IDNO, @CASE, @GIRONO, @ACCTOFF, @ACCTNO, @TELNO, @ADDRESS, @TIME, @DELMARK) ";
+                        OleDbParameter[] parameters = 
+                        { 
+                            new OleDbParameter("@CUSTNO", PAY_LIB.GetStringValue(objReader["CUSTNO"])), 
+                            new OleDbParameter("@CUSTNAME", PAY_LIB.GetStringValue(objReader["CUSNAME"])), 
+                            new OleDbParameter("@IDNO", PAY_LIB.GetStringValue(objReader["IDNO"])), 
+                            new OleDbParameter("@CASE", PAY_LIB.GetStringValue(objReader["CASE"])), 
+                            new OleDbParameter("@GIRONO", PAY_LIB.GetStringValue(objReader["GIRONO"])),
+                            new OleDbParameter("@ACCTOFF", PAY_LIB.GetStringValue(objReader["ACCTOFF"])),
+                            new OleDbParameter("@ACCTNO", PAY_LIB.GetStringValue(objReader["ACCTNO"])),
+                            new OleDbParameter("@TELNO", PAY_LIB.GetStringValue(objReader["TELNO"])),
+                            new OleDbParameter("@ADDRESS", PAY_LIB.GetStringValue(objReader["ADDRESS"])),
+                            new OleDbParameter("@TIME", GetNewDateFormat(objReader["TIME"], 5)),
+                            new OleDbParameter("@DELMARK", PAY_LIB.GetBooleanValue(objReader["DELMARK"]))
+                        };
+                        descDbClass.Transaction(strInsertSQL, parameters, false, "default");
+                    }
+                    objReader.Close();
                 }
-                objReader.Close();
             }
         }
 
@@ -518,20 +538,22 @@ namespace PAY
         private void InsertItem(DataAccessBase tempDbClass, DataAccessBase descDbClass)
         {
             string strSQL = "SELECT * FROM [ITEM]";
-            OleDbDataReader objReader = (OleDbDataReader)tempDbClass.RunSQL(strSQL, "ConnectionTmp");
-            if (objReader != null)
+            using (OleDbDataReader objReader = (OleDbDataReader)tempDbClass.RunSQL(strSQL, "ConnectionTmp"))
             {
-                while (objReader.Read())
+                if (objReader != null)
                 {
-                    string strInsertSQL = "INSERT INTO [ITEM] (ITEM, ITNAME) VALUES (@ITEM, @ITNAME) ";
-                    OleDbParameter[] parameters = 
-                    { 
-                        new OleDbParameter("@ITEM", PAY_LIB.GetStringValue(objReader["ITEM"])), 
-                        new OleDbParameter("@ITNAME", PAY_LIB.GetStringValue(objReader["ITNAME"]))
-                    };
-                    descDbClass.Transaction(strInsertSQL, parameters, false, "default");
+                    while (objReader.Read())
+                    {
+                        string strInsertSQL = "INSERT INTO [ITEM] (ITEM, ITNAME) VALUES (@ITEM, @ITNAME) ";
+                        OleDbParameter[] parameters = 
+                        { 
+                            new OleDbParameter("@ITEM", PAY_LIB.GetStringValue(objReader["ITEM"])), 
+                            new OleDbParameter("@ITNAME", PAY_LIB.GetStringValue(objReader["ITNAME"]))
+                        };
+                        descDbClass.Transaction(strInsertSQL, parameters, false, "default");
+                    }
+                    objReader.Close();
                 }
-                objReader.Close();
             }
         }
 
@@ -541,31 +563,33 @@ namespace PAY
         private void InsertMonthPay(DataAccessBase tempDbClass, DataAccessBase descDbClass)
         {
             string strSQL = "SELECT * FROM RECEIPT ";
-            OleDbDataReader objReader = (OleDbDataReader)tempDbClass.RunSQL(strSQL, "ConnectionTmp");
-            if (objReader != null)
+            using (OleDbDataReader objReader = (OleDbDataReader)tempDbClass.RunSQL(strSQL, "ConnectionTmp"))
             {
-                while (objReader.Read())
+                if (objReader != null)
                 {
-                    string strInsertSQL = "INSERT INTO RECEIPT ";
-                    strInsertSQL += "(RECIDAY, ITEM, CUSTNO, CUSTNAME, IDNO, RECIMNTH, [CASE], ACCTNO, AMOUNT, DELMARK) ";
-                    strInsertSQL += "VALUES ";
-                    strInsertSQL += "(@RECIDAY, @ITEM, @CUSTNO, @CUSTNAME, @IDNO, @RECIMNTH, @CASE, @ACCTNO, @AMOUNT, @DELMARK) ";
-                    OleDbParameter[] parameters = 
-                    { 
-                        new OleDbParameter("@RECIDAY", GetNewDateFormat(objReader["RECIDAY"], 7)), 
-                        new OleDbParameter("@ITEM", PAY_LIB.GetStringValue(objReader["ITEM"])), 
-                        new OleDbParameter("@CUSTNO", PAY_LIB.GetStringValue(objReader["CUSTNO"])),
-                        new OleDbParameter("@CUSTNAME", PAY_LIB.GetStringValue(objReader["CUSNAME"])),
-                        new OleDbParameter("@IDNO", PAY_LIB.GetStringValue(objReader["IDNO"])),
-                        new OleDbParameter("@RECIMNTH", GetNewDateFormat(objReader["RECIMNTH"], 5)),
-                        new OleDbParameter("@CASE", PAY_LIB.GetStringValue(objReader["CASE"])),
-                        new OleDbParameter("@ACCTNO", PAY_LIB.GetStringValue(objReader["ACCTNO"])),
-                        new OleDbParameter("@AMOUNT", PAY_LIB.GetIntegerValue(objReader["AMOUNT"])),
-                        new OleDbParameter("@DELMARK", PAY_LIB.GetBooleanValue(objReader["WK"]))
-                    };
-                    descDbClass.Transaction(strInsertSQL, parameters, false, "default");
+                    while (objReader.Read())
+                    {
+                        string strInsertSQL = "INSERT INTO RECEIPT ";
+                        strInsertSQL += "(RECIDAY, ITEM, CUSTNO, CUSTNAME, IDNO, RECIMNTH, [CASE], ACCTNO, AMOUNT, DELMARK) ";
+                        strInsertSQL += "VALUES ";
+                        strInsertSQL += "(@RECIDAY, @ITEM, @CUSTNO, @CUSTNAME, @IDNO, @RECIMNTH, @CASE, @ACCTNO, @AMOUNT, @DELMARK) ";
+                        OleDbParameter[] parameters = 
+                        { 
+                            new OleDbParameter("@RECIDAY", GetNewDateFormat(objReader["RECIDAY"], 7)), 
+                            new OleDbParameter("@ITEM", PAY_LIB.GetStringValue(objReader["ITEM"])), 
+                            new OleDbParameter("@CUSTNO", PAY_LIB.GetStringValue(objReader["CUSTNO"])),
+                            new OleDbParameter("@CUSTNAME", PAY_LIB.GetStringValue(objReader["CUSNAME"])),
+                            new OleDbParameter("@IDNO", PAY_LIB.GetStringValue(objReader["IDNO"])),
+                            new OleDbParameter("@RECIMNTH", GetNewDateFormat(objReader["RECIMNTH"], 5)),
+                            new OleDbParameter("@CASE", PAY_LIB.GetStringValue(objReader["CASE"])),
+                            new OleDbParameter("@ACCTNO", PAY_LIB.GetStringValue(objReader["ACCTNO"])),
+                            new OleDbParameter("@AMOUNT", PAY_LIB.GetIntegerValue(objReader["AMOUNT"])),
+                            new OleDbParameter("@DELMARK", PAY_LIB.GetBooleanValue(objReader["WK"]))
+                        };
+                        descDbClass.Transaction(strInsertSQL, parameters, false, "default");
+                    }
+                    objReader.Close();
                 }
-                objReader.Close();
             }
         }
 
@@ -575,29 +599,31 @@ namespace PAY
         private void InsertPassword(DataAccessBase tempDbClass, DataAccessBase descDbClass)
         {
             string strSQL = "SELECT * FROM [PASSWORD] ";
-            OleDbDataReader objReader = (OleDbDataReader)tempDbClass.RunSQL(strSQL, "ConnectionTmp");
-            if (objReader != null)
+            using (OleDbDataReader objReader = (OleDbDataReader)tempDbClass.RunSQL(strSQL, "ConnectionTmp"))
             {
-                while (objReader.Read())
+                if (objReader != null)
                 {
-                    string strInsertSQL = "INSERT INTO [PASSWORD] ";
-                    strInsertSQL += "(USERID, CODE, [PASSWORD], ISUSE) ";
-                    strInsertSQL += "VALUES ";
-                    strInsertSQL += "(@USERID, @CODE, @PASSWORD, @ISUSE) ";
-                    OleDbParameter[] parameters = 
-                    { 
-                        new OleDbParameter("@USERID", PAY_LIB.GetStringValue(objReader["USERID"])), 
-                        new OleDbParameter("@CODE", GetBooleanStringValue(objReader["CODE"], "N")), 
-                        new OleDbParameter("@PASSWORD", DecryptFromOldPassword(PAY_LIB.GetStringValue(objReader["PASSWORD"]))),
-                        new OleDbParameter("@ISUSE", GetBooleanStringValue(objReader["ISUSE"], "Y"))
-                    };
-                    descDbClass.Transaction(strInsertSQL, parameters, false, "default");
+                    while (objReader.Read())
+                    {
+                        string strInsertSQL = "INSERT INTO [PASSWORD] ";
+                        strInsertSQL += "(USERID, CODE, [PASSWORD], ISUSE) ";
+                        strInsertSQL += "VALUES ";
+                        strInsertSQL += "(@USERID, @CODE, @PASSWORD, @ISUSE) ";
+                        OleDbParameter[] parameters = 
+                        { 
+                            new OleDbParameter("@USERID", PAY_LIB.GetStringValue(objReader["USERID"])), 
+                            new OleDbParameter("@CODE", GetBooleanStringValue(objReader["CODE"], "N")), 
+                            new OleDbParameter("@PASSWORD", DecryptFromOldPassword(PAY_LIB.GetStringValue(objReader["PASSWORD"]))),
+                            new OleDbParameter("@ISUSE", GetBooleanStringValue(objReader["ISUSE"], "Y"))
+                        };
+                        descDbClass.Transaction(strInsertSQL, parameters, false, "default");
+                    }
+                    objReader.Close();
+                    // Every insert in the transfer passes false and only this call passes true, so
+                    // InsertPassword has to stay the last table copied in InsertAllTable. The call is
+                    // skipped when the PASSWORD reader is null.
+                    descDbClass.Transaction(null, null, true, "default");
                 }
-                objReader.Close();
-                // Every insert in the transfer passes false and only this call passes true, so
-                // InsertPassword has to stay the last table copied in InsertAllTable. The call is
-                // skipped when the PASSWORD reader is null.
-                descDbClass.Transaction(null, null, true, "default");
             }
         }
 
