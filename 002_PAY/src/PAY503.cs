@@ -368,6 +368,7 @@ namespace PAY
             // The wait has to come before the copied archive is deleted and before the caller
             // checks for PAYBAK.MDB.
             process.WaitForExit();
+            process.Dispose();
 
             // Only the archive copied into Tmp is deleted here. The extracted PAYBAK.MDB is left
             // for the conversion and removed by the caller.
