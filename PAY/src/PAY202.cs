@@ -747,11 +747,11 @@ namespace PAY
             {
                 //主檔 
                 string strCurDateTime = PAY.Library.PAY_LIB.GetSystemDateTime(PAY.Library.SystemDateTimeType.ChineseDate);
-                string outputFilePath = PAY.Library.PAY_LIB.AddAlash(txtFileNameO.Text);
+                string outputFilePath = PAY.Library.PAY_LIB.AddSlash(txtFileNameO.Text);
                 // The name carries only the current system date, so a second export on the same
                 // day targets the same file, hence the overwrite prompt.
-                string strSourFileName = outputFilePath + "RECEIPT_" + strCurDateTime + ".xls";
-                if (File.Exists(strSourFileName) == true)
+                string strOutputFileName = outputFilePath + "RECEIPT_" + strCurDateTime + ".xls";
+                if (File.Exists(strOutputFileName) == true)
                 {
                     if (!PAY.Library.PAY_LIB.ConfirmMessage(PAY.Library.MessageBySystem.FileExist))
                     {
@@ -760,8 +760,8 @@ namespace PAY
                 }
                 // File.Delete does nothing when the file is absent. Every export then starts from
                 // a fresh copy of RECEIPT_Tmp.xls.
-                File.Delete(strSourFileName);
-                File.Copy(Application.StartupPath + "\\Tmp\\RECEIPT_Tmp.xls", strSourFileName, true);
+                File.Delete(strOutputFileName);
+                File.Copy(Application.StartupPath + "\\Tmp\\RECEIPT_Tmp.xls", strOutputFileName, true);
                 string strReciDay = cmbReciDay.Text.Replace("//","");
                 string strItemName = PAY.Library.PAY_LIB.GetCustomerNameValue(cmbItem.Text)[0];
                 string strItemNo = PAY.Library.PAY_LIB.GetCustomerNameValue(cmbItem.Text)[1];
@@ -779,7 +779,7 @@ namespace PAY
                     MainTable = GetSampleInfo(strItemNo);
                 }
                 
-                if (WriteFile(MainTable, strSourFileName))
+                if (WriteFile(MainTable, strOutputFileName))
                 {
                     btnSaveClickedByOutput();
                 }
@@ -875,20 +875,20 @@ namespace PAY
         /// </summary>
         private string GetPayMonth(string defaultVal)
         {
-            string REULTVAL = PAY.Library.PAY_LIB.InputMessage("請輸入所得年月", defaultVal, this);
-            if (REULTVAL == "")
+            string RESULTVAL = PAY.Library.PAY_LIB.InputMessage("請輸入所得年月", defaultVal, this);
+            if (RESULTVAL == "")
             {
                 return "";
             }
-            while (PAY.Library.PAY_LIB.CheckMonth(REULTVAL) == false)
+            while (PAY.Library.PAY_LIB.CheckMonth(RESULTVAL) == false)
             {
-                REULTVAL = PAY.Library.PAY_LIB.InputMessage("輸入所得年月有誤，請重新輸入", defaultVal, this);
-                if (REULTVAL == "")
+                RESULTVAL = PAY.Library.PAY_LIB.InputMessage("輸入所得年月有誤，請重新輸入", defaultVal, this);
+                if (RESULTVAL == "")
                 {
                     break;
                 }
             }
-            return REULTVAL;
+            return RESULTVAL;
         }
         #endregion
 
@@ -925,15 +925,15 @@ namespace PAY
                         new OleDbParameter("@RECIDAY",strReciDay),
                         new OleDbParameter("@ITEM",strItem)
                     };
-            object ib = null;
-            objDataAccess.RunSQL(strSelectSQL, "", theParam, out ib);
+            object outReciDay = null;
+            objDataAccess.RunSQL(strSelectSQL, "", theParam, out outReciDay);
 
             // A null or blank result means no entry exists for this date and item.
-            if (ib == null)
+            if (outReciDay == null)
             {
                 return false;
             }
-            if (ib.ToString().Trim() == "")
+            if (outReciDay.ToString().Trim() == "")
             {
                 return false;
             }
@@ -1011,19 +1011,19 @@ namespace PAY
             strSQL = "UPDATE [ReceiptData$B2:F2] SET F1 = @F1, F3 = @F3, F5 = @F5";
             // OleDb binds parameters by position, not by name, so each array's order must match
             // the placeholders in its SQL.
-            OleDbParameter[] thepam_0 = { 
+            OleDbParameter[] theHeadParam = { 
                                         new OleDbParameter("@F1",  PAY.Library.PAY_LIB.SetDateFormat(cmbReciDay.Text.Replace("//",""))),
                                         new OleDbParameter("@F3",  PAY.Library.PAY_LIB.GetStringValue(MainTable.Rows[0]["ITNAME"])),
                                         new OleDbParameter("@F5",  PAY.Library.PAY_LIB.SetDateFormat(PAY.Library.PAY_LIB.GetStringValue(MainTable.Rows[0]["RECIMNTH"])))
                                           };
-            objDataAccess.Transaction(strSQL, thepam_0, false, "");
+            objDataAccess.Transaction(strSQL, theHeadParam, false, "");
   
             // The value order must match the column order that ReadFile renames when the file is
             // imported again.
             strSQL = "INSERT INTO ReceiptData VALUES (@DELMARK, @CUSTNO, @CUSTNAME, @CASENAME, @ACCTNO, @AMOUNT)";
             for (int i = 0; i < MainTable.Rows.Count; i++)
             {
-                OleDbParameter[] thepam_1 = { 
+                OleDbParameter[] theRowParam = { 
                                         new OleDbParameter("@DELMARK",  PAY.Library.PAY_LIB.GetBooleanStr(MainTable.Rows[i]["DELMARK"])),
                                         new OleDbParameter("@CUSTNO",  PAY.Library.PAY_LIB.GetStringValue(MainTable.Rows[i]["CUSTNO"])),
                                         new OleDbParameter("@CUSTNAME",  PAY.Library.PAY_LIB.GetStringValue(MainTable.Rows[i]["CUSTNAME"])),
@@ -1031,7 +1031,7 @@ namespace PAY
                                         new OleDbParameter("@ACCTNO",  PAY.Library.PAY_LIB.GetStringValue(MainTable.Rows[i]["ACCTNO"])),
                                         new OleDbParameter("@AMOUNT",  PAY.Library.PAY_LIB.GetIntegerValue(MainTable.Rows[i]["AMOUNT"]))
                                           };
-                objDataAccess.Transaction(strSQL, thepam_1, false, "");
+                objDataAccess.Transaction(strSQL, theRowParam, false, "");
             }
 
             objDataAccess.Transaction(null, null, true, "");

@@ -137,7 +137,7 @@ namespace PAY
         {
             try
             {
-                string strFileName = PAY_LIB.AddAlash(txtFileName.Text) + "post0002.dat";
+                string strFileName = PAY_LIB.AddSlash(txtFileName.Text) + "post0002.dat";
                 if (File.Exists(strFileName))
                     if (!PAY_LIB.ConfirmMessage(MessageBySystem.FileExist))
                         return;
@@ -229,7 +229,7 @@ namespace PAY
 
             #region parameter
             OleDbParameter[] paras = new OleDbParameter[] { 
-            new OleDbParameter("@RECIAY", cmbReciDay.Text.Replace("\\",""))
+            new OleDbParameter("@RECIDAY", cmbReciDay.Text.Replace("\\",""))
             };
             #endregion
 

@@ -170,7 +170,7 @@ namespace PAY
                         txtFileName.Text = folderBrowserDialog1.SelectedPath;
                     break;
                 case "btnSave":
-                    string strFileName = PAY_LIB.AddAlash(txtFileName.Text) + "post0002.dat";
+                    string strFileName = PAY_LIB.AddSlash(txtFileName.Text) + "post0002.dat";
                     if (txtFileName.Text == "" || !File.Exists(strFileName))
                     {
                         PAY_LIB.ShowMessage("找不到媒體檔案 " + strFileName);

@@ -124,15 +124,15 @@ namespace PAY {
         }
 
         private void btnPreviewClick() {
-            PAY30100 PAY30100_hwd = new PAY30100();
+            PAY30100 frmPAY30100 = new PAY30100();
             if (this.rb1.Checked) {
                 PAY30100.CUSTNO_S = PAY_LIB.GetCustomerNameValue(this.cmbCustNoS.Text)[0];
                 PAY30100.CUSTNO_E = PAY_LIB.GetCustomerNameValue(this.cmbCustNoE.Text)[0];
             } else {
                 PAY30100.MONTH = this.cmbMonth.Text.Replace("//", "");
             }
-            PAY30100_hwd.ShowDialog();
-            PAY30100_hwd.Dispose();
+            frmPAY30100.ShowDialog();
+            frmPAY30100.Dispose();
         }
 
         private void btnPrintClick() {

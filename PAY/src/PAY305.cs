@@ -115,7 +115,7 @@ namespace PAY
             // the first empty box.
             string strAlertMsg = "";
             string strAlertChainStr = "";
-            object o = null;
+            object objFocus = null;
             
             // Bounds are checked only in range mode; the "all" option needs no input.
             if (rbCustNo.Checked)
@@ -125,9 +125,9 @@ namespace PAY
                     strAlertMsg = strAlertMsg + strAlertChainStr + "起始客戶編號不可為空白";
                     strAlertChainStr = "\n";
 
-                    if (o == null)
+                    if (objFocus == null)
                     {
-                        o = cmbCustNoS;
+                        objFocus = cmbCustNoS;
                     }
                 }
 
@@ -136,9 +136,9 @@ namespace PAY
                     strAlertMsg = strAlertMsg + strAlertChainStr + "終止客戶編號不可為空白";
                     strAlertChainStr = "\n";
 
-                    if (o == null)
+                    if (objFocus == null)
                     {
-                        o = cmbCustNoE;
+                        objFocus = cmbCustNoE;
                     }
                 }
             }
@@ -146,7 +146,7 @@ namespace PAY
             if (strAlertMsg != "")
             {
                 PAY_LIB.ShowMessage(strAlertMsg);
-                PAY_LIB.SetFocus(o);
+                PAY_LIB.SetFocus(objFocus);
                 return false;
             }
 
@@ -343,12 +343,12 @@ namespace PAY
             ListDictionary ldCustName = GetCustName();
             string[] strCustNoRange = PAY_LIB.CheckStartEnd(strCustNoS, strCustNoE);
             string strTmp = "";
-            string strFlagin = "";
+            string strSep = "";
 
             // Only records starting with "2" are detail lines. Every detail line must reach offset
             // 108 (109 characters), or Substring throws.
             int iDateLength = -1;
-            int iCost = -1;
+            int iOffset = -1;
 
             using (StreamReader sr = new StreamReader(strFileName))
             {
@@ -373,15 +373,15 @@ namespace PAY
                             // one place right; unknown versions use the 2.0 layout.
                             case "2.0":
                                 iDateLength = 6;
-                                iCost = 0;
+                                iOffset = 0;
                                 break;
                             case "3.0":
                                 iDateLength = 7;
-                                iCost = 1;
+                                iOffset = 1;
                                 break;
                             default:
                                 iDateLength = 6;
-                                iCost = 0;
+                                iOffset = 0;
                                 break;
                         }
 
@@ -421,14 +421,14 @@ namespace PAY
                     }
 
                     //金額
-                    double dMoney = double.Parse(strLineData.Substring(40 + iCost, 12));
+                    double dMoney = double.Parse(strLineData.Substring(40 + iOffset, 12));
                     string strMoney = dMoney.ToString();
 
                     //還款代碼
                     string strReCase = strLineData.Substring(108, 1);
 
                     //帳號
-                    string strAcctNo = strLineData.Substring(26 + iCost, 14);
+                    string strAcctNo = strLineData.Substring(26 + iOffset, 14);
 
                     string strTmpAcctNo = "";
                 
@@ -445,10 +445,10 @@ namespace PAY
 
                     // Fields are joined with ':' and records with '^'. GenerateRptData splits on
                     // these, so no field may contain either character.
-                    strTmp = strTmp + strFlagin + strCustNo + ":" + ldCustName[strCustNo].ToString() + ":" +
+                    strTmp = strTmp + strSep + strCustNo + ":" + ldCustName[strCustNo].ToString() + ":" +
                         strRECSendDay + ":" + strTmpAcctNo + ":" + strMoney + ":" + strReCase + ":" + strStatus + ":" + strReason;
 
-                    strFlagin = "^";
+                    strSep = "^";
                 }
             }
 

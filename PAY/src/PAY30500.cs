@@ -103,8 +103,8 @@ namespace PAY
 
 		private void PAY30500_Load(object sender, System.EventArgs e)
 		{
-			PAY305 DB = new PAY305();
-			string[] sRtnData = DB.GetRptData(FileName,CustNoS,CustNoE,RptType);
+			PAY305 frmPAY305 = new PAY305();
+			string[] sRtnData = frmPAY305.GetRptData(FileName,CustNoS,CustNoE,RptType);
 			// An empty first element means nothing matched, so the form closes before any report
 			// is built.
 			if (sRtnData[0] == "")
@@ -114,7 +114,7 @@ namespace PAY
 				return;
 			}
 			
-			System.Data.DataSet dstRpt = DB.GenerateRptData(sRtnData);
+			System.Data.DataSet dstRpt = frmPAY305.GenerateRptData(sRtnData);
 			// A RptType other than "1", "2" or "3" leaves the viewer empty and shows no message.
 			if (RptType==@"1")
 			{
@@ -155,7 +155,7 @@ namespace PAY
 				oRpt.SetDataSource(dstRpt.Tables["RptTable1"].DefaultView);
 			
 				PAY_LIB.SetReportViewerProperty(this.crystalReportViewer1);
-				string[] sCompanyInfo = DB.GetCompanyInfo();
+				string[] sCompanyInfo = frmPAY305.GetCompanyInfo();
 				// Elements 0, 1 and 2 fill the company name, chief and staff fields; each is
 				// wrapped in single quotes so the formula reads it as a string.
 				oRpt.DataDefinition.FormulaFields["strCompName"].Text = @"'"+sCompanyInfo[0]+@"'";				

@@ -365,10 +365,10 @@ namespace PAY
 			try
 			{
 				string sNow = PAY_LIB.GetSystemDateTime(SystemDateTimeType.ChineseDate);
-				string strDirName = PAY_LIB.AddAlash(txtFileNameO.Text) + "CUSTOMER_" + sNow + ".xls";
+				string strFileName = PAY_LIB.AddSlash(txtFileNameO.Text) + "CUSTOMER_" + sNow + ".xls";
 
 				// 檢查檔案是否存在
-				if (File.Exists(strDirName))
+				if (File.Exists(strFileName))
 				{
 					if (!PAY_LIB.ConfirmMessage(MessageBySystem.FileExist))
  					{
@@ -377,11 +377,11 @@ namespace PAY
 				}
 				// Deleting a missing file does not throw. The template Tmp\CUSTOMER_Tmp.xls must
 				// exist and hold the CustomerData area written below.
-				File.Delete(strDirName);
-				File.Copy(Application.StartupPath + @"\Tmp\CUSTOMER_Tmp.xls", strDirName, true);
+				File.Delete(strFileName);
+				File.Copy(Application.StartupPath + @"\Tmp\CUSTOMER_Tmp.xls", strFileName, true);
 
 				DataTable MainTable = GetCustomerInfo();
-				if (WriteFile(MainTable, strDirName))
+				if (WriteFile(MainTable, strFileName))
 				{
 					btnSaveClickedByOutput();
 				}

@@ -237,7 +237,7 @@ namespace PAY
 
         private void btnSaveClick()
         {
-            string strDescFileName = PAY_LIB.GetDataSourcePath();
+            string strDestFileName = PAY_LIB.GetDataSourcePath();
             string strSrcFileName = txtFileName.Text;
             ZipClass objZip = new ZipClass();
 
@@ -249,7 +249,7 @@ namespace PAY
                     try
                     {
                         // The destination path comes first and the chosen archive second.
-                        objZip.DecompressFile(strDescFileName, strSrcFileName);
+                        objZip.DecompressFile(strDestFileName, strSrcFileName);
 
                         DataAccessBase objDBClass = new DataAccessBase();
                         // These statements run against the database just decompressed into place.
@@ -287,11 +287,11 @@ namespace PAY
                         Cursor = Cursors.WaitCursor;
 
                         // 將本系統資料庫備份為「PAYNOW.MDB」
-                        System.IO.File.Copy(strDescFileName, Application.StartupPath + "\\Tmp\\PAYNOW.MDB", true);
+                        System.IO.File.Copy(strDestFileName, Application.StartupPath + "\\Tmp\\PAYNOW.MDB", true);
                         // 將空白資料庫「PAYTMP.MDB」複製至本系統資料庫位置
-                        System.IO.File.Copy(Application.StartupPath + "\\Tmp\\PAYTMP.MDB", strDescFileName, true);
+                        System.IO.File.Copy(Application.StartupPath + "\\Tmp\\PAYTMP.MDB", strDestFileName, true);
 
-                        DataBaseTransfer(strDescFileName);
+                        DataBaseTransfer(strDestFileName);
                         try
                         {
                             // PAYNOW.MDB is deleted only after DataBaseTransfer has finished any
@@ -322,16 +322,16 @@ namespace PAY
                         if (!IsOldMdb())
                         {
                             // 備份資料回復
-                            System.IO.File.Copy(Application.StartupPath + "\\Tmp\\PAYBAK.MDB", strDescFileName, true);
+                            System.IO.File.Copy(Application.StartupPath + "\\Tmp\\PAYBAK.MDB", strDestFileName, true);
                             PAY_LIB.ShowMessage(MessageBySystem.RestoreSuccess);
                         }
                         else
                         {
                             // 將本系統資料庫備份為「PAYNOW.MDB」，並將「PAYTMP.MDB」複製至本系統資料庫位置
-                            System.IO.File.Copy(strDescFileName, Application.StartupPath + "\\Tmp\\PAYNOW.MDB", true);
-                            System.IO.File.Copy(Application.StartupPath + "\\Tmp\\PAYTMP.MDB", strDescFileName, true);
+                            System.IO.File.Copy(strDestFileName, Application.StartupPath + "\\Tmp\\PAYNOW.MDB", true);
+                            System.IO.File.Copy(Application.StartupPath + "\\Tmp\\PAYTMP.MDB", strDestFileName, true);
 
-                            DataBaseTransfer(strDescFileName);
+                            DataBaseTransfer(strDestFileName);
                         }
 
                         try
@@ -375,15 +375,15 @@ namespace PAY
             System.IO.File.Delete(strTmpFile);
         }
 
-        private void DataBaseTransfer(string strDescFileName)
+        private void DataBaseTransfer(string strDestFileName)
         {
             DataAccessBase objSrcConnection = new DataAccessBase();
-            DataAccessBase objDescConnection = new DataAccessBase();
+            DataAccessBase objDestConnection = new DataAccessBase();
 
             string strErr;
             try
             {
-                strErr = InsertAllTable(objDescConnection, objSrcConnection);
+                strErr = InsertAllTable(objSrcConnection, objDestConnection);
             }
             catch (Exception ex)
             {
@@ -396,7 +396,7 @@ namespace PAY
             if (strErr != "")
             {
                 // 將本系統的名稱為「PAYNOW.MDB」的資料庫複製至目標來源
-                System.IO.File.Copy(Application.StartupPath + "\\Tmp\\PAYNOW.MDB", strDescFileName, true);
+                System.IO.File.Copy(Application.StartupPath + "\\Tmp\\PAYNOW.MDB", strDestFileName, true);
                 PAY_LIB.ShowMessage(strErr);
             }
             else
@@ -404,50 +404,49 @@ namespace PAY
                 PAY_LIB.ShowMessage(MessageBySystem.RestoreSuccess);
             }
             objSrcConnection = null;
-            objDescConnection = null;
+            objDestConnection = null;
         }
 
         /// <summary>
-        /// The caller passes its destination object as tempDbClass and its source object as
-        /// descDbClass. Here tempDbClass reads through "ConnectionTmp" and descDbClass writes
+        /// tempDbClass reads through "ConnectionTmp" and destDbClass writes
         /// through "default". Read errors are checked after each table and stop the run, while
         /// write errors are checked only once, after all five tables.
         /// </summary>
-        private string InsertAllTable(DataAccessBase tempDbClass, DataAccessBase descDbClass)
+        private string InsertAllTable(DataAccessBase tempDbClass, DataAccessBase destDbClass)
         {
-            InsertCompany(tempDbClass, descDbClass);
+            InsertCompany(tempDbClass, destDbClass);
             if (tempDbClass.ErrorMsg != "")
             {
                 return tempDbClass.ErrorMsg;
             }
 
-            InsertCustomer(tempDbClass, descDbClass);
+            InsertCustomer(tempDbClass, destDbClass);
             if (tempDbClass.ErrorMsg != "")
             {
                 return tempDbClass.ErrorMsg;
             }
 
-            InsertMonthPay(tempDbClass, descDbClass);
+            InsertMonthPay(tempDbClass, destDbClass);
             if (tempDbClass.ErrorMsg != "")
             {
                 return tempDbClass.ErrorMsg;
             }
 
-            InsertItem(tempDbClass, descDbClass);
+            InsertItem(tempDbClass, destDbClass);
             if (tempDbClass.ErrorMsg != "")
             {
                 return tempDbClass.ErrorMsg;
             }
 
-            InsertPassword(tempDbClass, descDbClass);
+            InsertPassword(tempDbClass, destDbClass);
             if (tempDbClass.ErrorMsg != "")
             {
                 return tempDbClass.ErrorMsg;
             }
 
-            if (descDbClass.ErrorMsg != "")
+            if (destDbClass.ErrorMsg != "")
             {
-                return descDbClass.ErrorMsg;
+                return destDbClass.ErrorMsg;
             }
 
             return "";
@@ -456,7 +455,7 @@ namespace PAY
         /// <summary>
         /// 將資料Insert回主檔中(公司基本資料)
         /// </summary>
-        private void InsertCompany(DataAccessBase tempDbClass, DataAccessBase descDbClass)
+        private void InsertCompany(DataAccessBase tempDbClass, DataAccessBase destDbClass)
         {
             // In the old layout the COMPANY columns have Chinese names, the same column IsOldMdb
             // checks. Each one is mapped by name to its current English column.
@@ -489,7 +488,7 @@ namespace PAY
                         };
                         // Rows are inserted one at a time as read, with no check for duplicates in the
                         // target.
-                        descDbClass.Transaction(strInsertSQL, parameters, false, "default");
+                        destDbClass.Transaction(strInsertSQL, parameters, false, "default");
                     }
                     objReader.Close();
                 }
@@ -499,7 +498,7 @@ namespace PAY
         /// <summary>
         /// 將資料Insert回主檔中(受款人客戶檔)
         /// </summary>
-        private void InsertCustomer(DataAccessBase tempDbClass, DataAccessBase descDbClass)
+        private void InsertCustomer(DataAccessBase tempDbClass, DataAccessBase destDbClass)
         {
             string strSQL = "SELECT * FROM CUSTOMER";
             using (OleDbDataReader objReader = (OleDbDataReader)tempDbClass.RunSQL(strSQL, "ConnectionTmp"))
@@ -526,7 +525,7 @@ namespace PAY
                             new OleDbParameter("@TIME", GetNewDateFormat(objReader["TIME"], 5)),
                             new OleDbParameter("@DELMARK", PAY_LIB.GetBooleanValue(objReader["DELMARK"]))
                         };
-                        descDbClass.Transaction(strInsertSQL, parameters, false, "default");
+                        destDbClass.Transaction(strInsertSQL, parameters, false, "default");
                     }
                     objReader.Close();
                 }
@@ -536,7 +535,7 @@ namespace PAY
         /// <summary>
         /// 將資料Insert回主檔中(給付項目檔)
         /// </summary>
-        private void InsertItem(DataAccessBase tempDbClass, DataAccessBase descDbClass)
+        private void InsertItem(DataAccessBase tempDbClass, DataAccessBase destDbClass)
         {
             string strSQL = "SELECT * FROM [ITEM]";
             using (OleDbDataReader objReader = (OleDbDataReader)tempDbClass.RunSQL(strSQL, "ConnectionTmp"))
@@ -551,7 +550,7 @@ namespace PAY
                             new OleDbParameter("@ITEM", PAY_LIB.GetStringValue(objReader["ITEM"])), 
                             new OleDbParameter("@ITNAME", PAY_LIB.GetStringValue(objReader["ITNAME"]))
                         };
-                        descDbClass.Transaction(strInsertSQL, parameters, false, "default");
+                        destDbClass.Transaction(strInsertSQL, parameters, false, "default");
                     }
                     objReader.Close();
                 }
@@ -561,7 +560,7 @@ namespace PAY
         /// <summary>
         /// 將資料Insert回主檔中(給付紀錄檔)
         /// </summary>
-        private void InsertMonthPay(DataAccessBase tempDbClass, DataAccessBase descDbClass)
+        private void InsertMonthPay(DataAccessBase tempDbClass, DataAccessBase destDbClass)
         {
             string strSQL = "SELECT * FROM RECEIPT ";
             using (OleDbDataReader objReader = (OleDbDataReader)tempDbClass.RunSQL(strSQL, "ConnectionTmp"))
@@ -587,7 +586,7 @@ namespace PAY
                             new OleDbParameter("@AMOUNT", PAY_LIB.GetIntegerValue(objReader["AMOUNT"])),
                             new OleDbParameter("@DELMARK", PAY_LIB.GetBooleanValue(objReader["WK"]))
                         };
-                        descDbClass.Transaction(strInsertSQL, parameters, false, "default");
+                        destDbClass.Transaction(strInsertSQL, parameters, false, "default");
                     }
                     objReader.Close();
                 }
@@ -597,7 +596,7 @@ namespace PAY
         /// <summary>
         /// 將資料Insert回主檔中(使用者登入檔)
         /// </summary>
-        private void InsertPassword(DataAccessBase tempDbClass, DataAccessBase descDbClass)
+        private void InsertPassword(DataAccessBase tempDbClass, DataAccessBase destDbClass)
         {
             string strSQL = "SELECT * FROM [PASSWORD] ";
             using (OleDbDataReader objReader = (OleDbDataReader)tempDbClass.RunSQL(strSQL, "ConnectionTmp"))
@@ -617,13 +616,13 @@ namespace PAY
                             new OleDbParameter("@PASSWORD", DecryptFromOldPassword(PAY_LIB.GetStringValue(objReader["PASSWORD"]))),
                             new OleDbParameter("@ISUSE", GetBooleanStringValue(objReader["ISUSE"], "Y"))
                         };
-                        descDbClass.Transaction(strInsertSQL, parameters, false, "default");
+                        destDbClass.Transaction(strInsertSQL, parameters, false, "default");
                     }
                     objReader.Close();
                     // Every insert in the transfer passes false and only this call passes true, so
                     // InsertPassword has to stay the last table copied in InsertAllTable. The call is
                     // skipped when the PASSWORD reader is null.
-                    descDbClass.Transaction(null, null, true, "default");
+                    destDbClass.Transaction(null, null, true, "default");
                 }
             }
         }
@@ -674,8 +673,8 @@ namespace PAY
         /// </summary>
         private string DecryptFromOldPassword(string oldPassword)
         {
-            string orignalPassword = PAY_LIB.DecryptOldPassword(oldPassword);
-            return PAY_LIB.EncryptPassword(orignalPassword);
+            string originalPassword = PAY_LIB.DecryptOldPassword(oldPassword);
+            return PAY_LIB.EncryptPassword(originalPassword);
         }
 
         /// <summary>

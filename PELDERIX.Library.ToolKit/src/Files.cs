@@ -330,12 +330,12 @@ namespace PELDERIX.Library.ToolKit
         /// 取得檔案內容，並指定新產生DataTable欄位名稱。(.txt檔)
         /// </summary>
         /// <param name="fullname">檔案全名。</param>
-        /// <param name="cloumnname">自訂產生的DataTable欄位名稱。</param>
+        /// <param name="columnname">自訂產生的DataTable欄位名稱。</param>
         /// <param name="IsDeleteFile">讀取完成後，是否刪除檔案。</param>
         /// <returns>DataTable。</returns>
-        public static DataTable CreStreamReader(string fullname, string cloumnname, bool IsDeleteFile)
+        public static DataTable CreStreamReader(string fullname, string columnname, bool IsDeleteFile)
         {
-            DataTable dtbConn = CreStreamReader(fullname, cloumnname);
+            DataTable dtbConn = CreStreamReader(fullname, columnname);
 
             if (dtbConn != null && IsDeleteFile)
             {
@@ -356,9 +356,9 @@ namespace PELDERIX.Library.ToolKit
         /// 取得檔案內容，並指定新產生DataTable欄位名稱。
         /// </summary>
         /// <param name="fullname">檔案全名。</param>
-        /// <param name="cloumnname">自訂產生的DataTable欄位名稱。</param>
+        /// <param name="columnname">自訂產生的DataTable欄位名稱。</param>
         /// <returns>DataTable。</returns>
-        public static DataTable CreStreamReader(string fullname, string cloumnname)
+        public static DataTable CreStreamReader(string fullname, string columnname)
         {
             DataTable dtbConn;
             string filename = strReverse(fullname);
@@ -368,7 +368,7 @@ namespace PELDERIX.Library.ToolKit
             {
                 StreamReader sr = new StreamReader(fullname, System.Text.Encoding.Default);
                 dtbConn = new DataTable(filename);
-                dtbConn.Columns.Add(cloumnname);
+                dtbConn.Columns.Add(columnname);
 
                 while (sr.Peek() >= 0)
                 {
@@ -433,11 +433,11 @@ namespace PELDERIX.Library.ToolKit
         /// <summary>
         /// 取得磁碟空間大小
         /// </summary>
-        /// <param name="volumname">磁碟代號(ex:C, D, ...)</param>
+        /// <param name="volumename">磁碟代號(ex:C, D, ...)</param>
         /// <returns>FreeSize</returns>
-        public static long ChkVolumeSize(string volumname)
+        public static long ChkVolumeSize(string volumename)
         {
-            System.IO.DriveInfo driveInfo = new System.IO.DriveInfo(volumname);
+            System.IO.DriveInfo driveInfo = new System.IO.DriveInfo(volumename);
             return driveInfo.AvailableFreeSpace;
         }
 

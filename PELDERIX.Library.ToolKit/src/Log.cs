@@ -90,7 +90,7 @@ namespace PELDERIX.Library.ToolKit
 
             string DriveName = ErrorLogPath.Substring(0, 1);
             string ChgDateSerNum = string.Format("{0:00}",0);
-            string FileNumber = ""; //檔案檔張數
+            string LastFileName = ""; //最後建立檔之檔名
             long LimitSize = System.Convert.ToInt64(FileSize) * 1024 * 1024; //系統 LogFile 限制截止大小
 
 
@@ -128,8 +128,8 @@ namespace PELDERIX.Library.ToolKit
                         Array.Sort(FileArray, new CompareFileInfo());//將檔案依時間來排序
                         int FileNumIndex = FileArray.GetLength(0);
 
-                        FileNumber = ((FileInfo)FileArray.GetValue(FileNumIndex - 1)).Name; //取得最後建立檔之檔名
-                        CreateDate = GetCreateDate(FileNumber, FileResetFeq,out ChgDateSerNum);
+                        LastFileName = ((FileInfo)FileArray.GetValue(FileNumIndex - 1)).Name; //取得最後建立檔之檔名
+                        CreateDate = GetCreateDate(LastFileName, FileResetFeq,out ChgDateSerNum);
                         ChgDateSerNum = System.Convert.ToString(System.Convert.ToInt16(ChgDateSerNum) + 1);
 
                         switch (ChgDateSerNum.Length)
@@ -154,8 +154,8 @@ namespace PELDERIX.Library.ToolKit
                             //檔案沒超過限制大小
                             if (((FileInfo)FileArray.GetValue(FileNumIndex - 1)).Length < (LimitSize))
                             {
-                                Files.Fileswriter(ErrorLogPath + FileNumber, strLog, FileAppendOrNot);
-                                Files.Fileswriter(ErrorLogPath + FileNumber, "<-------------------------------->", FileAppendOrNot);
+                                Files.Fileswriter(ErrorLogPath + LastFileName, strLog, FileAppendOrNot);
+                                Files.Fileswriter(ErrorLogPath + LastFileName, "<-------------------------------->", FileAppendOrNot);
                             }
                             else //檔案超過限制大小
                             {
@@ -197,23 +197,23 @@ namespace PELDERIX.Library.ToolKit
             }
         }
 
-        private static string GetCreateDate(string CreateDate,string ChangeType, out string SerNum)
+        private static string GetCreateDate(string FileName,string ChangeType, out string SerNum)
         {
             string f_Date = "";
             SerNum = "00";
             switch (ChangeType)
             {
                 case "D":
-                    f_Date = CreateDate.Substring(CreateDate.IndexOf("_") + 1, 8);
-                    SerNum = CreateDate.Substring(CreateDate.IndexOf("_") + 1, 10);
+                    f_Date = FileName.Substring(FileName.IndexOf("_") + 1, 8);
+                    SerNum = FileName.Substring(FileName.IndexOf("_") + 1, 10);
                     break;
                 case "M":
-                    f_Date = CreateDate.Substring(CreateDate.IndexOf("_") + 1, 6);
-                    SerNum = CreateDate.Substring(CreateDate.IndexOf("_") + 1, 8);
+                    f_Date = FileName.Substring(FileName.IndexOf("_") + 1, 6);
+                    SerNum = FileName.Substring(FileName.IndexOf("_") + 1, 8);
                     break;
                 case "Y":
-                    f_Date = CreateDate.Substring(CreateDate.IndexOf("_") + 1, 4);
-                    SerNum = CreateDate.Substring(CreateDate.IndexOf("_") + 1, 6);
+                    f_Date = FileName.Substring(FileName.IndexOf("_") + 1, 4);
+                    SerNum = FileName.Substring(FileName.IndexOf("_") + 1, 6);
                     break;
             }
             SerNum = SerNum.ToString().Substring(SerNum.ToString().Length - 2);

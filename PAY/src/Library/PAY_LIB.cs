@@ -258,7 +258,7 @@ namespace PAY.Library
             return GetBooleanValue(obj) ? "Y" : "N";
         }
 
-        public static string AddAlash(string strPath)
+        public static string AddSlash(string strPath)
         {
             if (strPath.EndsWith("\\") || strPath.EndsWith("/")) return strPath;
             return strPath + Path.DirectorySeparatorChar;
