@@ -916,7 +916,6 @@ namespace PAY
             PELDERIX.Library.DataAccess.DataAccessBase objDataAccess = new PELDERIX.Library.DataAccess.DataAccessBase();
 
             string strSelectSQL = "";
-            strSelectSQL = "";
             strSelectSQL += "SELECT RECIDAY FROM [RECEIPT] ";
             strSelectSQL += "WHERE RECIDAY=@RECIDAY ";
             strSelectSQL += "AND   ITEM=@ITEM ";
@@ -959,9 +958,7 @@ namespace PAY
                                             new OleDbParameter("@ITEM", strItem)
                                         };
 
-            System.Data.DataTable MainTable = objDataAccess.RunSQL(strSelectSQL, "Table1", theParam);
-
-            return MainTable;
+            return objDataAccess.RunSQL(strSelectSQL, "Table1", theParam);
         }
         #endregion
 
@@ -988,9 +985,7 @@ namespace PAY
             OleDbParameter[] theParam = { 
                                             new OleDbParameter("@ITNAME", strItName ?? "")
                                         };
-            System.Data.DataTable MainTable = objDataAccess.RunSQL(strSelectSQL, "Table1", theParam);
-
-            return MainTable;
+            return objDataAccess.RunSQL(strSelectSQL, "Table1", theParam);
         }
 
         private bool WriteFile(System.Data.DataTable MainTable, string strFileName)
@@ -1141,7 +1136,7 @@ namespace PAY
                     // Only text that int.TryParse reads as a whole number from 0 up to
                     // Int32.MaxValue is accepted. "1500" passes; "1,500", "12.5", "-5" and blank
                     // are rejected.
-                    if (int.TryParse(strAmount, out iamt) == false || int.Parse(strAmount) < 0)
+                    if (int.TryParse(strAmount, out iamt) == false || iamt < 0)
                     {
                         ErrAmtList.Add(strCustNo);
                         continue;

@@ -204,11 +204,7 @@ namespace PAY {
             // GIRONO.
             string sql = "SELECT CUSTNO, CUSTNAME, IDNO, IIF([CASE]='P', '存簿', '劃撥') AS CASENAME, IIF([CASE]='P', ACCTOFF + ' / ' + ACCTNO, GIRONO) AS ACCTNO, [TIME], ADDRESS, TELNO FROM [CUSTOMER] ";
             if (argKey[0] != "") {
-                sql = string.Concat(new string[]{
-                    sql, 
-                    conjunction, 
-                    "CUSTNO BETWEEN @CUSTNO1 AND @CUSTNO2 "
-                });
+                sql = sql + conjunction + "CUSTNO BETWEEN @CUSTNO1 AND @CUSTNO2 ";
                 conjunction = "AND ";
                 // OLE DB binds parameters by position, not by name, so they must be added in the
                 // same order as their placeholders in the SQL.

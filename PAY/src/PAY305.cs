@@ -504,8 +504,7 @@ namespace PAY
 
             DataAccessBase dabData = new DataAccessBase();
             string strSQL = "SELECT CUSTNO, CUSTNAME FROM [CUSTOMER] ORDER BY CUSTNO";
-            DataTable dt = new DataTable();
-            dt = dabData.RunSQL(strSQL, "RptTable1", "");
+            DataTable dt = dabData.RunSQL(strSQL, "RptTable1", "");
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 string strCustNo = dt.Rows[i]["CUSTNO"].ToString().Trim();

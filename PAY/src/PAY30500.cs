@@ -127,7 +127,7 @@ namespace PAY
 			
 				PAY_LIB.SetReportViewerProperty(this.crystalReportViewer1);
 				crystalReportViewer1.ReportSource = oRpt;
-				PAY_LIB.ReplacePrintButton(this.crystalReportViewer1, oRpt, short.Parse("1")); //替換列印功能
+				PAY_LIB.ReplacePrintButton(this.crystalReportViewer1, oRpt, 1); //替換列印功能
 				
 				return;
 			}
@@ -143,7 +143,7 @@ namespace PAY
 				//是否顯示身分證號碼
 				oRpt.DataDefinition.FormulaFields["strIsShowIdNo"].Text = @"'"+IsShowIdNo+@"'";	
 				crystalReportViewer1.ReportSource = oRpt;
-				PAY_LIB.ReplacePrintButton(this.crystalReportViewer1, oRpt, short.Parse("1")); //替換列印功能
+				PAY_LIB.ReplacePrintButton(this.crystalReportViewer1, oRpt, 1); //替換列印功能
 				
 				return;
 			}
@@ -162,7 +162,7 @@ namespace PAY
 				oRpt.DataDefinition.FormulaFields["strChief"].Text = @"'"+sCompanyInfo[1]+@"'";				
 				oRpt.DataDefinition.FormulaFields["strStaff"].Text = @"'"+sCompanyInfo[2]+@"'";				
 				crystalReportViewer1.ReportSource = oRpt;
-				PAY_LIB.ReplacePrintButton(this.crystalReportViewer1, oRpt, short.Parse("1")); //替換列印功能
+				PAY_LIB.ReplacePrintButton(this.crystalReportViewer1, oRpt, 1); //替換列印功能
 				
 				
 				return;

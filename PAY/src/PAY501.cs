@@ -458,8 +458,7 @@ namespace PAY
 
 			DataAccessBase DataBase = new DataAccessBase();
 			// 回傳 DataTable
-			DataTable MainTable = DataBase.RunSQL(strSQL, "Table1", "default");
-			return MainTable;
+			return DataBase.RunSQL(strSQL, "Table1", "default");
 		}
 
 		private bool WriteFile(DataTable MainTable, string strFileName)

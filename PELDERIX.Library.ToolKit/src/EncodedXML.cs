@@ -97,8 +97,7 @@ namespace PELDERIX.Library.ToolKit
         /// </summary>
         private string GetXmlPath(string nodeName)
         {
-            string path = string.Format("/{0}/{1}", _xmlDoc.DocumentElement.Name, nodeName);
-            return path;
+            return string.Format("/{0}/{1}", _xmlDoc.DocumentElement.Name, nodeName);
         }
 
         /// <summary>
@@ -190,7 +189,6 @@ namespace PELDERIX.Library.ToolKit
                 if (_xmlDoc == null)
                     return string.Empty;
 
-                XmlNode rootNode = _xmlDoc.DocumentElement;
                 string targetEncodedText = string.Empty;
                 string saltEncodedText = string.Empty;
                 string confidentData = string.Empty;
@@ -218,7 +216,6 @@ namespace PELDERIX.Library.ToolKit
                 if (_xmlDoc == null)
                     return string.Empty;
 
-                XmlNode rootNode = _xmlDoc.DocumentElement;
                 string targetEncodedText = string.Empty;
                 string saltEncodedText = string.Empty;
                 string confidentData = string.Empty;

@@ -32,8 +32,7 @@ namespace PELDERIX.Library.ToolKit
         {
             try
             {
-                DataTable dtbConn = CreStreamReader(fullname, tablename);
-                return dtbConn;
+                return CreStreamReader(fullname, tablename);
             }
             catch
             {
@@ -104,8 +103,6 @@ namespace PELDERIX.Library.ToolKit
         /// <returns>true，寫入成功；false，寫入失敗。</returns>
         public static bool Fileswriter(string fullname, string str, bool isCreate)
         {
-            string path = strReverse(fullname);
-
             StreamWriter sw = new StreamWriter(fullname, isCreate, System.Text.Encoding.Default);
 
             try
@@ -131,8 +128,6 @@ namespace PELDERIX.Library.ToolKit
         [MethodImpl(MethodImplOptions.Synchronized)]
         public static bool Fileswriter(string FullName, string Str, bool IsCreate, bool IsClose)
         {
-            string path = strReverse(FullName);
-
             //另一個檔案的寫入尚未結束時，先關閉該檔
             if (ssw != null && sswFullName != FullName)
             {
@@ -473,8 +468,7 @@ namespace PELDERIX.Library.ToolKit
         public static Array GetDirectoryFilesAmount(string path)
         {
             DirectoryInfo dirInfo = new DirectoryInfo(path);
-            System.IO.FileInfo[] fileInfo = dirInfo.GetFiles();
-            return fileInfo;
+            return dirInfo.GetFiles();
         }
 
         public static long GetFileSize(string fullname)
@@ -499,8 +493,6 @@ namespace PELDERIX.Library.ToolKit
                 {
                     savePath = System.Web.HttpContext.Current.Request.MapPath("~/" + System.Configuration.ConfigurationManager.AppSettings["Upload"].ToString());
                     string filename = System.IO.Path.GetFileName(myFileUpload.FileName);
-                    string fullname = savePath + filename;
-                    string strRtn = "";
 
                     if (IsReName == false)
                     {

@@ -99,7 +99,7 @@ namespace PELDERIX.Library.ToolKit
             //如果來源是字串則直接儲存，否則取Exception的class名稱、Message與StackTrace
             if (Obj.GetType().ToString() == "System.String")
             {
-                strLog = ((string)Obj).ToString() + ",　發生時間：" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") + "";
+                strLog = (string)Obj + ",　發生時間：" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") + "";
             }
             else
             {
@@ -216,7 +216,7 @@ namespace PELDERIX.Library.ToolKit
                     SerNum = FileName.Substring(FileName.IndexOf("_") + 1, 6);
                     break;
             }
-            SerNum = SerNum.ToString().Substring(SerNum.ToString().Length - 2);
+            SerNum = SerNum.Substring(SerNum.Length - 2);
 
             return f_Date;
         }
@@ -227,13 +227,13 @@ namespace PELDERIX.Library.ToolKit
             switch (ChangeType)
             {
                 case "D":
-                    rtFN = MsgType + "_" + DateTime.Now.ToString("yyyyMMdd") + SerNum.ToString()  + ".txt";
+                    rtFN = MsgType + "_" + DateTime.Now.ToString("yyyyMMdd") + SerNum + ".txt";
                     break;
                 case "M":
-                    rtFN = MsgType + "_" + DateTime.Now.ToString("yyyyMM") + SerNum.ToString() + ".txt";
+                    rtFN = MsgType + "_" + DateTime.Now.ToString("yyyyMM") + SerNum + ".txt";
                     break;
                 case "Y":
-                    rtFN = MsgType + "_" + DateTime.Now.ToString("yyyy") + SerNum.ToString() + ".txt";
+                    rtFN = MsgType + "_" + DateTime.Now.ToString("yyyy") + SerNum + ".txt";
                     break;
                 case "":  //set end use same file name
                     rtFN = "";
