@@ -97,7 +97,7 @@ namespace PAY
 			oRpt.SetDataSource(new PAY301().GetRptData(keys));
 			PAY_LIB.SetReportViewerProperty(this.crystalReportViewer1);
 			crystalReportViewer1.ReportSource = oRpt;
-			PAY_LIB.ReplacePrintButton(this.crystalReportViewer1, oRpt, short.Parse("1")); //替換列印功能
+			PAY_LIB.ReplacePrintButton(this.crystalReportViewer1, oRpt, 1); //替換列印功能
 		}
 	}
 }
