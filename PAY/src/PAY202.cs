@@ -763,8 +763,8 @@ namespace PAY
                 File.Delete(strOutputFileName);
                 File.Copy(Application.StartupPath + "\\Tmp\\RECEIPT_Tmp.xls", strOutputFileName, true);
                 string strReciDay = cmbReciDay.Text.Replace("//","");
-                string strItemName = PAY.Library.PAY_LIB.GetCustomerNameValue(cmbItem.Text)[0];
-                string strItemNo = PAY.Library.PAY_LIB.GetCustomerNameValue(cmbItem.Text)[1];
+                string strItemNo = PAY.Library.PAY_LIB.GetItemNameValue(cmbItem.Text)[0];
+                string strItemName = PAY.Library.PAY_LIB.GetItemNameValue(cmbItem.Text)[1];
 
                 System.Data.DataTable MainTable;
                 // A blank pay date exports every active customer with empty amounts as an entry
@@ -772,11 +772,11 @@ namespace PAY
                 // that date and item.
                 if (cmbReciDay.Text != "")
                 {
-                    MainTable = GetReceiptInfo(strReciDay, strItemName);
+                    MainTable = GetReceiptInfo(strReciDay, strItemNo);
                 }
                 else
                 {
-                    MainTable = GetSampleInfo(strItemNo);
+                    MainTable = GetSampleInfo(strItemName);
                 }
                 
                 if (WriteFile(MainTable, strOutputFileName))
